@@ -353,10 +353,11 @@ namespace NoDupe
                 // Trailing tags can be stacked, for example a Lyrics3 block in front of an ID3v1
                 // tag. Each find lowers EndPos, so passes repeat until one strips nothing.
                 bool bTagFound;
+                bool bDataFound;
                 do
                 {
                     bTagFound = false;
-                    bool bDataFound = false;
+                    bDataFound = false;
                     //Check for IDV1 tag at the end of the file
                     if (EndPos >= 128)
                     {

@@ -10,6 +10,16 @@ namespace NoDupe
     public class Options
     {
         /// <summary>
+        /// The comparison routines, stored in ComparisonRoutine.
+        /// </summary>
+        public enum CompareWith : uint
+        {
+            Classic,
+            BitCompare,
+            Experimental
+        }
+
+        /// <summary>
         /// These initialisers are overwritten by Load in the constructor, so the effective defaults
         /// are those of the settings file.
         /// </summary>
