@@ -1,0 +1,734 @@
+using System;
+using System.Collections;
+using System.ComponentModel;
+using System.Configuration;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Windows.Forms;
+using OTISSoftControlLibrary;
+using DirectoryInfo = PriraRexControlLibrary.IO.DirectoryInfo;
+
+namespace NoDupe
+{
+    /// <summary>
+    /// The main window: the folder tree, the search types, the search and its results.
+    /// </summary>
+    internal class NoDupeMainDlg : Form
+    {
+        /// <summary>
+        /// Unregistered, a search stops after this many files.
+        /// </summary>
+        internal const long TrialFileCount = 1000;
+
+        /// <summary>
+        /// The options in force, read by the directory scan.
+        /// </summary>
+        internal static Options _options;
+
+        Configuration _config;
+        SearchTypesConfigSection _searchTypesSection;
+
+        /// <summary>
+        /// Each folder in args is shown ticked in the tree.
+        /// </summary>
+        internal NoDupeMainDlg(string[] args)
+        {
+            LogError.Init();
+            _options = new Options();
+
+            InitializeComponent();
+
+            FillTree();
+            foreach (string folder in args)
+                ShowFolderTicked(folder);
+
+            _config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
+            _searchTypesSection = (SearchTypesConfigSection)_config.GetSection("SearchTypes");
+            LoadSearchTypes(null);
+        }
+
+        protected override void OnShown(EventArgs e)
+        {
+            base.OnShown(e);
+            if (treeViewFolders.SelectedNode != null)
+                treeViewFolders.SelectedNode.EnsureVisible();
+        }
+
+        #region Folder tree
+
+        /// <summary>
+        /// Drives are the roots; network drives only with Show network devices.
+        /// </summary>
+        void FillTree()
+        {
+            treeViewFolders.BeginUpdate();
+            treeViewFolders.Nodes.Clear();
+            foreach (DriveInfo drive in DriveInfo.GetDrives().Where(drive => drive.IsReady && (drive.DriveType != DriveType.Network || _options.ShowNetworkDevices)))
+                AddFolderNode(treeViewFolders.Nodes, drive.Name, drive.Name);
+            treeViewFolders.EndUpdate();
+        }
+
+        /// <summary>
+        /// A folder node's Tag is its path. It gets an empty child, so it can be expanded before
+        /// its folders are read.
+        /// </summary>
+        static TreeNode AddFolderNode(TreeNodeCollection nodes, string text, string path)
+        {
+            TreeNode node = nodes.Add(path, text);
+            node.Tag = path;
+            node.Nodes.Add("");
+            return node;
+        }
+
+        /// <summary>
+        /// Replaces the empty child with the folder's own folders, leaving out those the Hide
+        /// options hide. A child of a ticked folder is ticked.
+        /// </summary>
+        internal void LoadChildren(TreeNode node)
+        {
+            if (node.Nodes.Count != 1 || node.Nodes[0].Tag != null)
+                return;
+
+            node.Nodes.Clear();
+            try
+            {
+                foreach (DirectoryInfo dir in new DirectoryInfo((string)node.Tag).GetDirectories().Where(dir => !IsHiddenFolder(dir)).OrderBy(dir => dir.Name, StringComparer.OrdinalIgnoreCase))
+                    AddFolderNode(node.Nodes, dir.Name, dir.FullName).Checked = node.Checked;
+            }
+            catch (UnauthorizedAccessException ex)
+            {
+                LogError.Log(ex);
+            }
+            catch (IOException ex)
+            {
+                LogError.Log(ex);
+            }
+        }
+
+        /// <summary>
+        /// True for a folder that the Hide System, Windows or Hidden options leave out of the tree
+        /// and the search.
+        /// </summary>
+        internal static bool IsHiddenFolder(DirectoryInfo dir)
+        {
+            FileAttributes attributes = dir.Attributes;
+            string windowsFolder = Environment.GetFolderPath(Environment.SpecialFolder.Windows);
+            return (_options.HideSystemFolders && (attributes & FileAttributes.System) != 0) ||
+                   (_options.HideHiddenFolders && (attributes & FileAttributes.Hidden) != 0) ||
+                   (_options.HideWindowsFolders && windowsFolder.Length > 0 && string.Equals(dir.FullName, windowsFolder, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>
+        /// Opens the tree down to folder and ticks it.
+        /// </summary>
+        void ShowFolderTicked(string folder)
+        {
+            string path = Path.GetFullPath(folder);
+            TreeNode node = treeViewFolders.Nodes.Cast<TreeNode>()
+                .Where(root => path.StartsWith((string)root.Tag, StringComparison.OrdinalIgnoreCase))
+                .OrderByDescending(root => ((string)root.Tag).Length).FirstOrDefault();
+            if (node == null)
+                return;
+
+            foreach (string part in path.Substring(((string)node.Tag).Length).Split(new[] { Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                LoadChildren(node);
+                node.Expand();
+                node = node.Nodes.Cast<TreeNode>().FirstOrDefault(child => string.Equals(child.Text, part, StringComparison.OrdinalIgnoreCase));
+                if (node == null)
+                {
+                    LogError.Log("Folder not shown in the tree: " + path);
+                    return;
+                }
+            }
+            node.Checked = true;
+            treeViewFolders.SelectedNode = node;
+        }
+
+        void treeViewFolders_BeforeExpand(object sender, TreeViewCancelEventArgs e)
+        {
+            LoadChildren(e.Node);
+        }
+
+        #endregion Folder tree
+
+        #region Search types
+
+        /// <summary>
+        /// Lists the config's search types and chooses selectName, or the SystemDefault.
+        /// </summary>
+        void LoadSearchTypes(string selectName)
+        {
+            comboBoxSearchTypes.Items.Clear();
+            foreach (TypeElement element in _searchTypesSection.Types)
+            {
+                var searchType = new SearchType(element);
+                comboBoxSearchTypes.Items.Add(searchType);
+                if (selectName == null ? searchType.SystemDefault : searchType.Name == selectName)
+                    comboBoxSearchTypes.SelectedItem = searchType;
+            }
+        }
+
+        void comboBoxSearchTypes_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            var searchType = comboBoxSearchTypes.SelectedItem as SearchType;
+            if (searchType == null)
+                return;
+
+            textBoxExtensions.Text = string.Join(",", searchType.Extensions);
+            textBoxMinimumSize.Text = searchType.MinimumFileSize.ToString();
+            textBoxMaximumSize.Text = searchType.MaximumFileSize.ToString();
+            checkBoxIgnoreMusicTags.Checked = searchType.IgnoreMusicTags;
+            checkBoxMatchDirectories.Checked = searchType.MatchDirectories;
+            // The built-in types can't be changed.
+            buttonSaveType.Enabled = !searchType.SystemType;
+            buttonDeleteType.Enabled = !searchType.SystemType;
+        }
+
+        /// <summary>
+        /// The search type as the fields show it.
+        /// </summary>
+        TypeElement SearchTypeFromFields(string name)
+        {
+            long minimumSize;
+            long maximumSize;
+            long.TryParse(textBoxMinimumSize.Text, out minimumSize);
+            long.TryParse(textBoxMaximumSize.Text, out maximumSize);
+            return new TypeElement
+            {
+                Name = name,
+                Extensions = textBoxExtensions.Text,
+                IgnoreMusicTags = checkBoxIgnoreMusicTags.Checked,
+                MatchDirectories = checkBoxMatchDirectories.Checked,
+                MinimumFileSize = minimumSize,
+                MaximumFileSize = maximumSize
+            };
+        }
+
+        /// <summary>
+        /// Adds the fields as a new search type named name, and saves the config.
+        /// </summary>
+        internal void AddSearchType(string name)
+        {
+            try
+            {
+                _searchTypesSection.Types.Add(SearchTypeFromFields(name));
+            }
+            catch (ConfigurationErrorsException ex)
+            {
+                LogError.Log(ex);
+                MessageBox.Show(ex.Message);
+                return;
+            }
+            SaveSearchTypes(name);
+        }
+
+        void SaveSearchTypes(string selectName)
+        {
+            _config.Save(ConfigurationSaveMode.Modified);
+            LoadSearchTypes(selectName);
+        }
+
+        void buttonNewType_Click(object sender, EventArgs e)
+        {
+            string name = "";
+            if (InputBox.Show("New Search Type", "Name of the new search type:", ref name) == DialogResult.OK && !string.IsNullOrWhiteSpace(name))
+                AddSearchType(name);
+        }
+
+        internal void buttonSaveType_Click(object sender, EventArgs e)
+        {
+            var searchType = comboBoxSearchTypes.SelectedItem as SearchType;
+            if (searchType == null || searchType.SystemType)
+                return;
+
+            _searchTypesSection.Types[searchType.Name].Copy(SearchTypeFromFields(searchType.Name));
+            SaveSearchTypes(searchType.Name);
+        }
+
+        internal void buttonDeleteType_Click(object sender, EventArgs e)
+        {
+            var searchType = comboBoxSearchTypes.SelectedItem as SearchType;
+            if (searchType == null || searchType.SystemType)
+                return;
+
+            _searchTypesSection.Types.Remove(searchType.Name);
+            SaveSearchTypes(null);
+        }
+
+        void textBoxSize_KeyPress(object sender, KeyPressEventArgs e)
+        {
+            OptionsDlg.VerifyKeyPressIsNumber(e);
+        }
+
+        #endregion Search types
+
+        #region Results
+
+        /// <summary>
+        /// Shows how many rows are marked and their size in the status strip.
+        /// </summary>
+        internal void UpdateSelectionDetails()
+        {
+            var marked = listViewDuplicates.CheckedItems.Cast<ListViewItem>().Select(item => item.Tag).OfType<INoDupeFileDirInterface>().ToList();
+            toolStripStatusLabel.Text = string.Format("{0} marked, {1:N0} bytes", marked.Count, marked.Sum(item => item.Length));
+        }
+
+        /// <summary>
+        /// Logs each row of the comparison matrix as 0s and 1s, with Detailed logging on.
+        /// </summary>
+        internal static void DisplayBitArray(BitArray[] bitArrays)
+        {
+            if (_options == null || !_options.DetailedLogging)
+                return;
+            foreach (BitArray row in bitArrays)
+                LogError.Log(string.Concat(row.Cast<bool>().Select(bit => bit ? '1' : '0')));
+        }
+
+        /// <summary>
+        /// Shows the file in a window of its own: a picture when it is one, else the text of its
+        /// first 4 KB.
+        /// </summary>
+        internal Form PreviewFile(NoDupeFile file)
+        {
+            var preview = new Form { Text = file.FullName, Size = new Size(640, 480) };
+            Control view;
+            try
+            {
+                var picture = new PictureBox { Image = Image.FromFile(file.FullName), SizeMode = PictureBoxSizeMode.Zoom };
+                preview.FormClosed += (sender, e) => picture.Image.Dispose();
+                view = picture;
+            }
+            catch (Exception ex) when (ex is OutOfMemoryException || ex is ArgumentException)
+            {
+                // Image.FromFile throws these for a file that is not a picture.
+                var buffer = new byte[4096];
+                int count;
+                using (FileStream stream = file.mFile.OpenRead())
+                    count = stream.Read(buffer, 0, buffer.Length);
+                view = new TextBox
+                {
+                    Multiline = true,
+                    ReadOnly = true,
+                    ScrollBars = ScrollBars.Both,
+                    Text = Encoding.Default.GetString(buffer, 0, count).Replace('\0', ' ')
+                };
+            }
+            view.Dock = DockStyle.Fill;
+            preview.Controls.Add(view);
+            preview.Show(this);
+            return preview;
+        }
+
+        #endregion Results
+
+        void toolStripMenuItemExit_Click(object sender, EventArgs e)
+        {
+            Close();
+        }
+
+        #region Designer
+
+        private IContainer components;
+        private MenuStrip menuStrip;
+        private ToolStripMenuItem toolStripMenuItemFile;
+        private ToolStripMenuItem toolStripMenuItemSaveResults;
+        private ToolStripMenuItem toolStripMenuItemExit;
+        private ToolStripMenuItem toolStripMenuItemTools;
+        private ToolStripMenuItem toolStripMenuItemAutoMark;
+        private ToolStripMenuItem toolStripMenuItemDeleteMarked;
+        private ToolStripMenuItem toolStripMenuItemOptions;
+        private ToolStripMenuItem toolStripMenuItemHelp;
+        private ToolStripMenuItem toolStripMenuItemCheckForNewVersion;
+        private ToolStripMenuItem toolStripMenuItemViewLog;
+        private SplitContainer splitContainer;
+        internal TriStateTreeView treeViewFolders;
+        private Panel panelSearch;
+        internal ComboBox comboBoxSearchTypes;
+        private Label labelExtensions;
+        internal TextBox textBoxExtensions;
+        private Label labelMinimumSize;
+        internal TextBox textBoxMinimumSize;
+        private Label labelMaximumSize;
+        internal TextBox textBoxMaximumSize;
+        internal CheckBox checkBoxIgnoreMusicTags;
+        internal CheckBox checkBoxMatchDirectories;
+        private Button buttonNewType;
+        internal Button buttonSaveType;
+        internal Button buttonDeleteType;
+        private Button buttonSearch;
+        private Button buttonCancel;
+        internal OwnerDrawListView listViewDuplicates;
+        private ColumnHeader columnHeaderGroup;
+        private ColumnHeader columnHeaderName;
+        private ColumnHeader columnHeaderFolder;
+        private ColumnHeader columnHeaderSize;
+        private ColumnHeader columnHeaderModified;
+        private StatusStrip statusStrip;
+        internal ToolStripStatusLabel toolStripStatusLabel;
+        private ToolStripProgressBar toolStripProgressBar;
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && components != null)
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        private void InitializeComponent()
+        {
+            components = new Container();
+            menuStrip = new MenuStrip();
+            toolStripMenuItemFile = new ToolStripMenuItem();
+            toolStripMenuItemSaveResults = new ToolStripMenuItem();
+            toolStripMenuItemExit = new ToolStripMenuItem();
+            toolStripMenuItemTools = new ToolStripMenuItem();
+            toolStripMenuItemAutoMark = new ToolStripMenuItem();
+            toolStripMenuItemDeleteMarked = new ToolStripMenuItem();
+            toolStripMenuItemOptions = new ToolStripMenuItem();
+            toolStripMenuItemHelp = new ToolStripMenuItem();
+            toolStripMenuItemCheckForNewVersion = new ToolStripMenuItem();
+            toolStripMenuItemViewLog = new ToolStripMenuItem();
+            splitContainer = new SplitContainer();
+            treeViewFolders = new TriStateTreeView();
+            panelSearch = new Panel();
+            comboBoxSearchTypes = new ComboBox();
+            labelExtensions = new Label();
+            textBoxExtensions = new TextBox();
+            labelMinimumSize = new Label();
+            textBoxMinimumSize = new TextBox();
+            labelMaximumSize = new Label();
+            textBoxMaximumSize = new TextBox();
+            checkBoxIgnoreMusicTags = new CheckBox();
+            checkBoxMatchDirectories = new CheckBox();
+            buttonNewType = new Button();
+            buttonSaveType = new Button();
+            buttonDeleteType = new Button();
+            buttonSearch = new Button();
+            buttonCancel = new Button();
+            listViewDuplicates = new OwnerDrawListView();
+            columnHeaderGroup = new ColumnHeader();
+            columnHeaderName = new ColumnHeader();
+            columnHeaderFolder = new ColumnHeader();
+            columnHeaderSize = new ColumnHeader();
+            columnHeaderModified = new ColumnHeader();
+            statusStrip = new StatusStrip();
+            toolStripStatusLabel = new ToolStripStatusLabel();
+            toolStripProgressBar = new ToolStripProgressBar();
+            menuStrip.SuspendLayout();
+            splitContainer.Panel1.SuspendLayout();
+            splitContainer.Panel2.SuspendLayout();
+            splitContainer.SuspendLayout();
+            panelSearch.SuspendLayout();
+            statusStrip.SuspendLayout();
+            SuspendLayout();
+            // 
+            // menuStrip
+            // 
+            menuStrip.Items.AddRange(new ToolStripItem[] { toolStripMenuItemFile, toolStripMenuItemTools, toolStripMenuItemHelp });
+            menuStrip.Location = new Point(0, 0);
+            menuStrip.Name = "menuStrip";
+            menuStrip.Size = new Size(884, 24);
+            menuStrip.TabIndex = 0;
+            // 
+            // toolStripMenuItemFile
+            // 
+            toolStripMenuItemFile.DropDownItems.AddRange(new ToolStripItem[] { toolStripMenuItemSaveResults, new ToolStripSeparator(), toolStripMenuItemExit });
+            toolStripMenuItemFile.Name = "toolStripMenuItemFile";
+            toolStripMenuItemFile.Text = "&File";
+            // 
+            // toolStripMenuItemSaveResults
+            // 
+            toolStripMenuItemSaveResults.Name = "toolStripMenuItemSaveResults";
+            toolStripMenuItemSaveResults.Text = "&Save Results As CSV...";
+            // 
+            // toolStripMenuItemExit
+            // 
+            toolStripMenuItemExit.Name = "toolStripMenuItemExit";
+            toolStripMenuItemExit.Text = "E&xit";
+            toolStripMenuItemExit.Click += toolStripMenuItemExit_Click;
+            // 
+            // toolStripMenuItemTools
+            // 
+            toolStripMenuItemTools.DropDownItems.AddRange(new ToolStripItem[] { toolStripMenuItemAutoMark, toolStripMenuItemDeleteMarked, new ToolStripSeparator(), toolStripMenuItemOptions });
+            toolStripMenuItemTools.Name = "toolStripMenuItemTools";
+            toolStripMenuItemTools.Text = "&Tools";
+            // 
+            // toolStripMenuItemAutoMark
+            // 
+            toolStripMenuItemAutoMark.Name = "toolStripMenuItemAutoMark";
+            toolStripMenuItemAutoMark.Text = "&Auto Mark...";
+            // 
+            // toolStripMenuItemDeleteMarked
+            // 
+            toolStripMenuItemDeleteMarked.Name = "toolStripMenuItemDeleteMarked";
+            toolStripMenuItemDeleteMarked.Text = "&Delete Marked";
+            // 
+            // toolStripMenuItemOptions
+            // 
+            toolStripMenuItemOptions.Name = "toolStripMenuItemOptions";
+            toolStripMenuItemOptions.Text = "&Options...";
+            // 
+            // toolStripMenuItemHelp
+            // 
+            toolStripMenuItemHelp.DropDownItems.AddRange(new ToolStripItem[] { toolStripMenuItemCheckForNewVersion, toolStripMenuItemViewLog });
+            toolStripMenuItemHelp.Name = "toolStripMenuItemHelp";
+            toolStripMenuItemHelp.Text = "&Help";
+            // 
+            // toolStripMenuItemCheckForNewVersion
+            // 
+            toolStripMenuItemCheckForNewVersion.Name = "toolStripMenuItemCheckForNewVersion";
+            toolStripMenuItemCheckForNewVersion.Text = "&Check for New Version";
+            // 
+            // toolStripMenuItemViewLog
+            // 
+            toolStripMenuItemViewLog.Name = "toolStripMenuItemViewLog";
+            toolStripMenuItemViewLog.Text = "View &Log";
+            // 
+            // splitContainer
+            // 
+            splitContainer.Dock = DockStyle.Fill;
+            splitContainer.Location = new Point(0, 24);
+            splitContainer.Name = "splitContainer";
+            splitContainer.Panel1.Controls.Add(treeViewFolders);
+            splitContainer.Panel1.Controls.Add(panelSearch);
+            splitContainer.Panel2.Controls.Add(listViewDuplicates);
+            splitContainer.Size = new Size(884, 515);
+            splitContainer.SplitterDistance = 290;
+            splitContainer.TabIndex = 1;
+            // 
+            // treeViewFolders
+            // 
+            treeViewFolders.Dock = DockStyle.Fill;
+            treeViewFolders.Name = "treeViewFolders";
+            treeViewFolders.TabIndex = 0;
+            treeViewFolders.TriStateStyleProperty = TriStateTreeView.TriStateStyles.Standard;
+            treeViewFolders.BeforeExpand += treeViewFolders_BeforeExpand;
+            // 
+            // panelSearch
+            // 
+            panelSearch.Controls.Add(comboBoxSearchTypes);
+            panelSearch.Controls.Add(labelExtensions);
+            panelSearch.Controls.Add(textBoxExtensions);
+            panelSearch.Controls.Add(labelMinimumSize);
+            panelSearch.Controls.Add(textBoxMinimumSize);
+            panelSearch.Controls.Add(labelMaximumSize);
+            panelSearch.Controls.Add(textBoxMaximumSize);
+            panelSearch.Controls.Add(checkBoxIgnoreMusicTags);
+            panelSearch.Controls.Add(checkBoxMatchDirectories);
+            panelSearch.Controls.Add(buttonNewType);
+            panelSearch.Controls.Add(buttonSaveType);
+            panelSearch.Controls.Add(buttonDeleteType);
+            panelSearch.Controls.Add(buttonSearch);
+            panelSearch.Controls.Add(buttonCancel);
+            panelSearch.Dock = DockStyle.Bottom;
+            panelSearch.Name = "panelSearch";
+            panelSearch.Size = new Size(290, 200);
+            panelSearch.TabIndex = 1;
+            // 
+            // comboBoxSearchTypes
+            // 
+            comboBoxSearchTypes.DropDownStyle = ComboBoxStyle.DropDownList;
+            comboBoxSearchTypes.Location = new Point(6, 6);
+            comboBoxSearchTypes.Name = "comboBoxSearchTypes";
+            comboBoxSearchTypes.Size = new Size(278, 21);
+            comboBoxSearchTypes.TabIndex = 0;
+            comboBoxSearchTypes.SelectedIndexChanged += comboBoxSearchTypes_SelectedIndexChanged;
+            // 
+            // labelExtensions
+            // 
+            labelExtensions.AutoSize = true;
+            labelExtensions.Location = new Point(6, 36);
+            labelExtensions.Name = "labelExtensions";
+            labelExtensions.Text = "Extensions";
+            // 
+            // textBoxExtensions
+            // 
+            textBoxExtensions.Location = new Point(90, 33);
+            textBoxExtensions.Name = "textBoxExtensions";
+            textBoxExtensions.Size = new Size(194, 20);
+            textBoxExtensions.TabIndex = 1;
+            // 
+            // labelMinimumSize
+            // 
+            labelMinimumSize.AutoSize = true;
+            labelMinimumSize.Location = new Point(6, 62);
+            labelMinimumSize.Name = "labelMinimumSize";
+            labelMinimumSize.Text = "Min size (KB)";
+            // 
+            // textBoxMinimumSize
+            // 
+            textBoxMinimumSize.Location = new Point(90, 59);
+            textBoxMinimumSize.Name = "textBoxMinimumSize";
+            textBoxMinimumSize.Size = new Size(60, 20);
+            textBoxMinimumSize.TabIndex = 2;
+            textBoxMinimumSize.KeyPress += textBoxSize_KeyPress;
+            // 
+            // labelMaximumSize
+            // 
+            labelMaximumSize.AutoSize = true;
+            labelMaximumSize.Location = new Point(6, 88);
+            labelMaximumSize.Name = "labelMaximumSize";
+            labelMaximumSize.Text = "Max size (KB)";
+            // 
+            // textBoxMaximumSize
+            // 
+            textBoxMaximumSize.Location = new Point(90, 85);
+            textBoxMaximumSize.Name = "textBoxMaximumSize";
+            textBoxMaximumSize.Size = new Size(60, 20);
+            textBoxMaximumSize.TabIndex = 3;
+            textBoxMaximumSize.KeyPress += textBoxSize_KeyPress;
+            // 
+            // checkBoxIgnoreMusicTags
+            // 
+            checkBoxIgnoreMusicTags.AutoSize = true;
+            checkBoxIgnoreMusicTags.Location = new Point(6, 112);
+            checkBoxIgnoreMusicTags.Name = "checkBoxIgnoreMusicTags";
+            checkBoxIgnoreMusicTags.TabIndex = 4;
+            checkBoxIgnoreMusicTags.Text = "Ignore music tags";
+            checkBoxIgnoreMusicTags.UseVisualStyleBackColor = true;
+            // 
+            // checkBoxMatchDirectories
+            // 
+            checkBoxMatchDirectories.AutoSize = true;
+            checkBoxMatchDirectories.Location = new Point(150, 112);
+            checkBoxMatchDirectories.Name = "checkBoxMatchDirectories";
+            checkBoxMatchDirectories.TabIndex = 5;
+            checkBoxMatchDirectories.Text = "Match directories";
+            checkBoxMatchDirectories.UseVisualStyleBackColor = true;
+            // 
+            // buttonNewType
+            // 
+            buttonNewType.Location = new Point(6, 138);
+            buttonNewType.Name = "buttonNewType";
+            buttonNewType.Size = new Size(75, 23);
+            buttonNewType.TabIndex = 6;
+            buttonNewType.Text = "New...";
+            buttonNewType.UseVisualStyleBackColor = true;
+            buttonNewType.Click += buttonNewType_Click;
+            // 
+            // buttonSaveType
+            // 
+            buttonSaveType.Location = new Point(87, 138);
+            buttonSaveType.Name = "buttonSaveType";
+            buttonSaveType.Size = new Size(75, 23);
+            buttonSaveType.TabIndex = 7;
+            buttonSaveType.Text = "Save";
+            buttonSaveType.UseVisualStyleBackColor = true;
+            buttonSaveType.Click += buttonSaveType_Click;
+            // 
+            // buttonDeleteType
+            // 
+            buttonDeleteType.Location = new Point(168, 138);
+            buttonDeleteType.Name = "buttonDeleteType";
+            buttonDeleteType.Size = new Size(75, 23);
+            buttonDeleteType.TabIndex = 8;
+            buttonDeleteType.Text = "Delete";
+            buttonDeleteType.UseVisualStyleBackColor = true;
+            buttonDeleteType.Click += buttonDeleteType_Click;
+            // 
+            // buttonSearch
+            // 
+            buttonSearch.Location = new Point(6, 170);
+            buttonSearch.Name = "buttonSearch";
+            buttonSearch.Size = new Size(75, 23);
+            buttonSearch.TabIndex = 9;
+            buttonSearch.Text = "Search";
+            buttonSearch.UseVisualStyleBackColor = true;
+            // 
+            // buttonCancel
+            // 
+            buttonCancel.Enabled = false;
+            buttonCancel.Location = new Point(87, 170);
+            buttonCancel.Name = "buttonCancel";
+            buttonCancel.Size = new Size(75, 23);
+            buttonCancel.TabIndex = 10;
+            buttonCancel.Text = "Cancel";
+            buttonCancel.UseVisualStyleBackColor = true;
+            // 
+            // listViewDuplicates
+            // 
+            listViewDuplicates.CheckBoxes = true;
+            listViewDuplicates.Columns.AddRange(new[] { columnHeaderGroup, columnHeaderName, columnHeaderFolder, columnHeaderSize, columnHeaderModified });
+            listViewDuplicates.Dock = DockStyle.Fill;
+            listViewDuplicates.Name = "listViewDuplicates";
+            listViewDuplicates.TabIndex = 0;
+            listViewDuplicates.UseCompatibleStateImageBehavior = false;
+            listViewDuplicates.ListViewItemSorter = new ListViewColumnSorter();
+            // 
+            // columnHeaderGroup
+            // 
+            columnHeaderGroup.Text = "Group";
+            columnHeaderGroup.Width = 50;
+            // 
+            // columnHeaderName
+            // 
+            columnHeaderName.Text = "Name";
+            columnHeaderName.Width = 150;
+            // 
+            // columnHeaderFolder
+            // 
+            columnHeaderFolder.Text = "Folder";
+            columnHeaderFolder.Width = 200;
+            // 
+            // columnHeaderSize
+            // 
+            columnHeaderSize.Text = "Size";
+            columnHeaderSize.TextAlign = HorizontalAlignment.Right;
+            columnHeaderSize.Width = 80;
+            // 
+            // columnHeaderModified
+            // 
+            columnHeaderModified.Text = "Modified";
+            columnHeaderModified.Width = 110;
+            // 
+            // statusStrip
+            // 
+            statusStrip.Items.AddRange(new ToolStripItem[] { toolStripStatusLabel, toolStripProgressBar });
+            statusStrip.Location = new Point(0, 539);
+            statusStrip.Name = "statusStrip";
+            statusStrip.Size = new Size(884, 22);
+            statusStrip.TabIndex = 2;
+            // 
+            // toolStripStatusLabel
+            // 
+            toolStripStatusLabel.Name = "toolStripStatusLabel";
+            toolStripStatusLabel.Spring = true;
+            toolStripStatusLabel.TextAlign = ContentAlignment.MiddleLeft;
+            // 
+            // toolStripProgressBar
+            // 
+            toolStripProgressBar.Name = "toolStripProgressBar";
+            toolStripProgressBar.Size = new Size(150, 16);
+            // 
+            // NoDupeMainDlg
+            // 
+            AutoScaleDimensions = new SizeF(6F, 13F);
+            AutoScaleMode = AutoScaleMode.Font;
+            ClientSize = new Size(884, 561);
+            Controls.Add(splitContainer);
+            Controls.Add(statusStrip);
+            Controls.Add(menuStrip);
+            MainMenuStrip = menuStrip;
+            Name = "NoDupeMainDlg";
+            Text = "NoDupe";
+            menuStrip.ResumeLayout(false);
+            menuStrip.PerformLayout();
+            splitContainer.Panel1.ResumeLayout(false);
+            splitContainer.Panel2.ResumeLayout(false);
+            splitContainer.ResumeLayout(false);
+            panelSearch.ResumeLayout(false);
+            panelSearch.PerformLayout();
+            statusStrip.ResumeLayout(false);
+            statusStrip.PerformLayout();
+            ResumeLayout(false);
+            PerformLayout();
+        }
+
+        #endregion Designer
+    }
+}
