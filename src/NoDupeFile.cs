@@ -274,12 +274,13 @@ namespace NoDupe
                     {
                         bool bLastBlockFlag;
                         // Each pass consumes one 4-byte block header and seeks past its body. The
-                        // loop ends once the bit tested in the first header byte is set.
+                        // loop ends once the last-block flag, the high bit of the first header
+                        // byte, is set.
                         do
                         {
                             //METADATA_BLOCK_HEADER
                             in_stream.Read(headerBytes, 0, 4);
-                            bLastBlockFlag = (headerBytes[0] & 1) == 1;
+                            bLastBlockFlag = (headerBytes[0] & 0x80) == 0x80;
                             // The metadata block length is a 24-bit big-endian value in the three
                             // bytes after the type byte. Bytes 00 01 00 give 256, so 256 bytes of
                             // block body are skipped.

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Configuration;
 using System.Drawing;
@@ -8,6 +9,7 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using OTISSoftControlLibrary;
+using PriraRexControlLibrary.IO;
 using DirectoryInfo = PriraRexControlLibrary.IO.DirectoryInfo;
 
 namespace NoDupe
@@ -265,6 +267,279 @@ namespace NoDupe
 
         #endregion Search types
 
+        #region Search
+
+        /// <summary>
+        /// What a search runs on, read from the window before it starts.
+        /// </summary>
+        class SearchArguments
+        {
+            internal List<string> Folders;
+            internal SearchType SearchType;
+        }
+
+        class SearchResult
+        {
+            internal List<List<INoDupeFileDirInterface>> Groups;
+            internal long FileCount;
+        }
+
+        /// <summary>
+        /// The ticked folders, leaving out those below a ticked folder, since the search takes
+        /// them in anyway.
+        /// </summary>
+        static IEnumerable<string> TickedFolders(TreeNodeCollection nodes)
+        {
+            foreach (TreeNode node in nodes)
+            {
+                if (node.Tag == null)
+                    continue;
+                if (node.Checked)
+                    yield return (string)node.Tag;
+                else
+                    foreach (string folder in TickedFolders(node.Nodes))
+                        yield return folder;
+            }
+        }
+
+        internal void buttonSearch_Click(object sender, EventArgs e)
+        {
+            var arguments = new SearchArguments
+            {
+                Folders = TickedFolders(treeViewFolders.Nodes).ToList(),
+                SearchType = new SearchType(SearchTypeFromFields(comboBoxSearchTypes.Text))
+            };
+            if (!arguments.Folders.Any())
+            {
+                MessageBox.Show("Tick the folders to search in the tree.");
+                return;
+            }
+            buttonSearch.Enabled = false;
+            buttonCancel.Enabled = true;
+            backgroundWorkerSearch.RunWorkerAsync(arguments);
+        }
+
+        void buttonCancel_Click(object sender, EventArgs e)
+        {
+            backgroundWorkerSearch.CancelAsync();
+        }
+
+        /// <summary>
+        /// Every ticked folder and the folders below it become NoDupeDirs holding the files that
+        /// fit the search type; then the duplicates among them are found.
+        /// </summary>
+        void backgroundWorkerSearch_DoWork(object sender, DoWorkEventArgs e)
+        {
+            var worker = (BackgroundWorker)sender;
+            var arguments = (SearchArguments)e.Argument;
+            // The type holds the extensions as written in the config, without their dot.
+            var extensions = new HashSet<string>(arguments.SearchType.Extensions.Select(extension => "." + extension), StringComparer.OrdinalIgnoreCase);
+            var dirs = new List<NoDupeDir>();
+            long fileCount = 0;
+            var folders = new Queue<DirectoryInfo>(arguments.Folders.Select(folder => new DirectoryInfo(folder)));
+            while (folders.Count > 0)
+            {
+                DirectoryInfo dir = folders.Dequeue();
+                worker.ReportProgress(0, "Searching " + dir.FullName);
+                var noDupeDir = new NoDupeDir(dir);
+                noDupeDir.EnumerateFilesInDirectory(arguments.SearchType, extensions, arguments.SearchType.IgnoreMusicTags, _options.DetailedLogging, fileCount, worker, e);
+                if (e.Cancel)
+                    return;
+                fileCount += noDupeDir.TotalFileCount();
+                dirs.Add(noDupeDir);
+                try
+                {
+                    // Links are not followed, so a link to a folder above can't make the search
+                    // go round for ever.
+                    foreach (DirectoryInfo child in dir.GetDirectories().Where(child => (child.Attributes & FileAttributes.ReparsePoint) == 0 && !IsHiddenFolder(child)))
+                        folders.Enqueue(child);
+                }
+                catch (UnauthorizedAccessException ex)
+                {
+                    LogError.Log(ex);
+                }
+                catch (IOException ex)
+                {
+                    LogError.Log(ex);
+                }
+            }
+
+            List<List<INoDupeFileDirInterface>> groups = arguments.SearchType.MatchDirectories ? FindDuplicateFolders(dirs, worker, e) : FindDuplicateFiles(dirs, worker, e);
+            if (!e.Cancel)
+                e.Result = new SearchResult { Groups = groups, FileCount = fileCount };
+        }
+
+        /// <summary>
+        /// Files of equal DataSize are compared with the routine chosen in the Options.
+        /// </summary>
+        static List<List<INoDupeFileDirInterface>> FindDuplicateFiles(List<NoDupeDir> dirs, BackgroundWorker worker, DoWorkEventArgs e)
+        {
+            var groups = new List<List<INoDupeFileDirInterface>>();
+            List<List<NoDupeFile>> sameSizes = dirs.Where(dir => dir.AllFilesBySize != null).SelectMany(dir => dir.AllFilesBySize)
+                .GroupBy(size => size.Key, size => size.Value).Select(size => size.SelectMany(files => files).ToList())
+                .Where(files => files.Count > 1).ToList();
+            for (int i = 0; i < sameSizes.Count; i++)
+            {
+                if (worker.CancellationPending)
+                {
+                    e.Cancel = true;
+                    return null;
+                }
+                worker.ReportProgress(100 * i / sameSizes.Count, string.Format("Comparing {0} files of {1:N0} bytes", sameSizes[i].Count, sameSizes[i][0].DataSize));
+                groups.AddRange(CompareFiles(sameSizes[i], worker, e).Where(group => group.Count > 1).Select(group => group.Cast<INoDupeFileDirInterface>().ToList()));
+                if (e.Cancel)
+                    return null;
+            }
+            return groups;
+        }
+
+        static IEnumerable<List<NoDupeFile>> CompareFiles(List<NoDupeFile> files, BackgroundWorker worker, DoWorkEventArgs e)
+        {
+            switch ((Options.CompareWith)_options.ComparisonRoutine)
+            {
+                case Options.CompareWith.Classic:
+                    return GroupEqual(files, (file1, file2) => AreFilesEqual(file1, file2, worker, e));
+                case Options.CompareWith.BitCompare:
+                    return files.Where(file => file.GetHashValue() != null).GroupBy(file => file.HashValue).Select(group => group.ToList());
+                default:
+                    return CompareWithBitMatching(files, worker, e);
+            }
+        }
+
+        /// <summary>
+        /// Puts each item in the first group whose first item it equals, or in a new group.
+        /// </summary>
+        static List<List<T>> GroupEqual<T>(IEnumerable<T> items, Func<T, T, bool> areEqual)
+        {
+            var groups = new List<List<T>>();
+            foreach (T item in items)
+            {
+                List<T> group = groups.FirstOrDefault(candidate => areEqual(candidate[0], item));
+                if (group != null)
+                    group.Add(item);
+                else
+                    groups.Add(new List<T> { item });
+            }
+            return groups;
+        }
+
+        static bool AreFilesEqual(NoDupeFile file1, NoDupeFile file2, BackgroundWorker worker, DoWorkEventArgs e)
+        {
+            using (var stream1 = new PartialFileStream(file1.FullName, file1.StartPos, file1.EndPos))
+            using (var stream2 = new PartialFileStream(file2.FullName, file2.StartPos, file2.EndPos))
+                return stream1.Stream != null && stream2.Stream != null &&
+                       NoDupeFile.AreStreamContentsEqual(stream1, stream2, file1.DataSize, worker, e);
+        }
+
+        /// <summary>
+        /// Compares all the files at once: bit j of row i says files i and j may still be equal.
+        /// Each row left with a bit set is a group.
+        /// </summary>
+        static IEnumerable<List<NoDupeFile>> CompareWithBitMatching(List<NoDupeFile> files, BackgroundWorker worker, DoWorkEventArgs e)
+        {
+            var matchingFiles = new BitArray[files.Count];
+            var streams = new PartialFileStream[files.Count];
+            for (int i = 0; i < files.Count; i++)
+            {
+                matchingFiles[i] = new BitArray(files.Count, true) { [i] = false };
+                streams[i] = new PartialFileStream(files[i].FullName, files[i].StartPos, files[i].EndPos);
+            }
+            try
+            {
+                NoDupeFile.CompareStreamContents(matchingFiles, streams.Select(stream => stream.Stream != null ? stream : null).ToArray(), files[0].DataSize, worker, e);
+            }
+            finally
+            {
+                foreach (PartialFileStream stream in streams)
+                    stream.Close();
+            }
+            var groups = new List<List<NoDupeFile>>();
+            for (int i = 0; i < files.Count; i++)
+            {
+                if (matchingFiles[i].Cast<bool>().Contains(true))
+                    groups.Add(new[] { files[i] }.Concat(files.Where((file, j) => matchingFiles[i][j])).ToList());
+            }
+            return groups;
+        }
+
+        /// <summary>
+        /// Folders holding files of the same names and contents form the groups.
+        /// </summary>
+        static List<List<INoDupeFileDirInterface>> FindDuplicateFolders(List<NoDupeDir> dirs, BackgroundWorker worker, DoWorkEventArgs e)
+        {
+            var groups = new List<List<INoDupeFileDirInterface>>();
+            // Only folders with the same names and sizes can be the same.
+            foreach (List<NoDupeDir> sameNames in dirs.Where(dir => dir.TotalFileCount() > 0)
+                .GroupBy(dir => string.Join("|", dir.AllFiles.Select(file => file.mFile.Name + ":" + file.DataSize).OrderBy(name => name, StringComparer.Ordinal)))
+                .Select(group => group.ToList()).Where(group => group.Count > 1))
+            {
+                worker.ReportProgress(0, "Comparing folders like " + sameNames[0].FullName);
+                groups.AddRange(GroupEqual(sameNames, (dir1, dir2) => dir1.AllFiles.All(file => AreFilesEqual(file, dir2.AllFiles.First(other => other.mFile.Name == file.mFile.Name), worker, e)))
+                    .Where(group => group.Count > 1).Select(group => group.Cast<INoDupeFileDirInterface>().ToList()));
+                if (e.Cancel)
+                    return null;
+            }
+            return groups;
+        }
+
+        void backgroundWorkerSearch_ProgressChanged(object sender, ProgressChangedEventArgs e)
+        {
+            toolStripProgressBar.Value = e.ProgressPercentage;
+            toolStripStatusLabel.Text = (string)e.UserState;
+        }
+
+        void backgroundWorkerSearch_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            buttonSearch.Enabled = true;
+            buttonCancel.Enabled = false;
+            toolStripProgressBar.Value = 0;
+            if (e.Error != null)
+            {
+                LogError.Log(e.Error);
+                toolStripStatusLabel.Text = "The search failed: " + e.Error.Message;
+                return;
+            }
+            if (e.Cancelled)
+            {
+                toolStripStatusLabel.Text = "The search was cancelled.";
+                return;
+            }
+
+            var result = (SearchResult)e.Result;
+            ShowResults(result.Groups);
+            toolStripStatusLabel.Text = string.Format("{0} groups of duplicates in {1} files.", result.Groups.Count, result.FileCount);
+            if (!_options.IsRegistered && result.FileCount >= TrialFileCount)
+                toolStripStatusLabel.Text += string.Format(" Unregistered, the search stops at {0} files.", TrialFileCount);
+        }
+
+        /// <summary>
+        /// Fills the list with the groups, numbered from 1, in place of what it held.
+        /// </summary>
+        void ShowResults(List<List<INoDupeFileDirInterface>> groups)
+        {
+            var rows = new List<OwnerDrawListViewItem>();
+            for (int group = 0; group < groups.Count; group++)
+            {
+                foreach (INoDupeFileDirInterface item in groups[group])
+                {
+                    var file = item as NoDupeFile;
+                    var row = new OwnerDrawListViewItem { Text = (group + 1).ToString(), Tag = item };
+                    row.SubItems.Add(file != null ? file.mFile.Name : ((NoDupeDir)item).DiDir.Name);
+                    row.SubItems.Add(file != null ? file.DirectoryNameClean : item.DirectoryName);
+                    row.SubItems.Add(item.Length.ToString());
+                    row.SubItems.Add(item.LastWriteTime.ToString());
+                    rows.Add(row);
+                }
+            }
+            listViewDuplicates.BeginUpdate();
+            listViewDuplicates.Items.Clear();
+            listViewDuplicates.Items.AddRange(rows.ToArray());
+            listViewDuplicates.EndUpdate();
+            listViewDuplicates.PaintAllRows();
+        }
+
+        #endregion Search
+
         #region Results
 
         /// <summary>
@@ -369,6 +644,7 @@ namespace NoDupe
         private StatusStrip statusStrip;
         internal ToolStripStatusLabel toolStripStatusLabel;
         private ToolStripProgressBar toolStripProgressBar;
+        internal BackgroundWorker backgroundWorkerSearch;
 
         protected override void Dispose(bool disposing)
         {
@@ -419,6 +695,7 @@ namespace NoDupe
             statusStrip = new StatusStrip();
             toolStripStatusLabel = new ToolStripStatusLabel();
             toolStripProgressBar = new ToolStripProgressBar();
+            backgroundWorkerSearch = new BackgroundWorker();
             menuStrip.SuspendLayout();
             splitContainer.Panel1.SuspendLayout();
             splitContainer.Panel2.SuspendLayout();
@@ -639,6 +916,7 @@ namespace NoDupe
             buttonSearch.TabIndex = 9;
             buttonSearch.Text = "Search";
             buttonSearch.UseVisualStyleBackColor = true;
+            buttonSearch.Click += buttonSearch_Click;
             // 
             // buttonCancel
             // 
@@ -649,6 +927,7 @@ namespace NoDupe
             buttonCancel.TabIndex = 10;
             buttonCancel.Text = "Cancel";
             buttonCancel.UseVisualStyleBackColor = true;
+            buttonCancel.Click += buttonCancel_Click;
             // 
             // listViewDuplicates
             // 
@@ -658,7 +937,8 @@ namespace NoDupe
             listViewDuplicates.Name = "listViewDuplicates";
             listViewDuplicates.TabIndex = 0;
             listViewDuplicates.UseCompatibleStateImageBehavior = false;
-            listViewDuplicates.ListViewItemSorter = new ListViewColumnSorter();
+            // Sorted by group from the start, so each group's rows stay together.
+            listViewDuplicates.ListViewItemSorter = new ListViewColumnSorter { OrderOfSort = SortOrder.Ascending };
             // 
             // columnHeaderGroup
             // 
@@ -704,6 +984,14 @@ namespace NoDupe
             // 
             toolStripProgressBar.Name = "toolStripProgressBar";
             toolStripProgressBar.Size = new Size(150, 16);
+            // 
+            // backgroundWorkerSearch
+            // 
+            backgroundWorkerSearch.WorkerReportsProgress = true;
+            backgroundWorkerSearch.WorkerSupportsCancellation = true;
+            backgroundWorkerSearch.DoWork += backgroundWorkerSearch_DoWork;
+            backgroundWorkerSearch.ProgressChanged += backgroundWorkerSearch_ProgressChanged;
+            backgroundWorkerSearch.RunWorkerCompleted += backgroundWorkerSearch_RunWorkerCompleted;
             // 
             // NoDupeMainDlg
             // 
