@@ -171,7 +171,7 @@ namespace NoDupe
                 if (DialogResult.Yes == 
                     MessageBox.Show(null, strContent, "New version", MessageBoxButtons.YesNo)
                     && TryGetWebUri(resultData.Url, out downloadUri))
-                    Process.Start(downloadUri.AbsoluteUri);
+                    Process.Start(Shell.Open(downloadUri.AbsoluteUri));
             }
             else
                 if (resultData.ShowIfNoNewVersion) {

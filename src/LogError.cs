@@ -81,7 +81,7 @@ namespace NoDupe
 
 		public static void View()
 		{
-			ProcessStartInfo si = new ProcessStartInfo(_logFileName);
+			ProcessStartInfo si = Shell.Open(_logFileName);
 			Process.Start(si);
 		}
 

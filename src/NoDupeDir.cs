@@ -127,7 +127,7 @@ namespace NoDupe
                                 try
                                 {
                                     if (bDeletePermanently)
-                                        Microsoft.VisualBasic.FileIO.FileSystem.DeleteDirectory(DiDir.FullName, Microsoft.VisualBasic.FileIO.UIOption.OnlyErrorDialogs, Microsoft.VisualBasic.FileIO.RecycleOption.SendToRecycleBin);
+                                        Microsoft.VisualBasic.FileIO.FileSystem.DeleteDirectory(DiDir.FullName, Microsoft.VisualBasic.FileIO.UIOption.OnlyErrorDialogs, Microsoft.VisualBasic.FileIO.RecycleOption.DeletePermanently);
                                     else
                                         Microsoft.VisualBasic.FileIO.FileSystem.DeleteDirectory(DiDir.FullName, Microsoft.VisualBasic.FileIO.UIOption.OnlyErrorDialogs, Microsoft.VisualBasic.FileIO.RecycleOption.SendToRecycleBin);
 

@@ -599,6 +599,102 @@ namespace NoDupe
 
         #endregion Results
 
+        #region Marking and deleting
+
+        void listViewDuplicates_ItemChecked(object sender, ItemCheckedEventArgs e)
+        {
+            if (!listViewDuplicates.IgnoreMessages)
+                UpdateSelectionDetails();
+        }
+
+        void listViewDuplicates_MouseUp(object sender, MouseEventArgs e)
+        {
+            // The list puts back ticks that a click changed by mistake, ignoring their messages.
+            UpdateSelectionDetails();
+        }
+
+        void toolStripMenuItemAutoMark_Click(object sender, EventArgs e)
+        {
+            using (var dlg = new AutoMarkDlg(listViewDuplicates, this))
+                dlg.ShowDialog(this);
+        }
+
+        static bool Confirm(string question)
+        {
+            return MessageBox.Show(question, "Delete Marked", MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.Yes;
+        }
+
+        /// <summary>
+        /// Deletes each marked row's file or folder, leaving a shortcut or a link to the group's
+        /// first unmarked copy when the Options say so, and drops the deleted rows.
+        /// </summary>
+        internal void toolStripMenuItemDeleteMarked_Click(object sender, EventArgs e)
+        {
+            List<OwnerDrawListViewItem> rows = listViewDuplicates.Items.Cast<OwnerDrawListViewItem>().ToList();
+            List<OwnerDrawListViewItem> marked = rows.Where(row => row.Checked).ToList();
+            if (marked.Count == 0)
+            {
+                MessageBox.Show("No items are marked.", "Delete Marked");
+                return;
+            }
+            if (_options.WarnIfEntireGroupSelected && rows.GroupBy(row => row.Text).Any(group => group.All(row => row.Checked)) &&
+                !Confirm("Every item of a group is marked, so none of its copies will be kept. Delete them anyway?"))
+                return;
+            long markedSize = marked.Sum(row => ((INoDupeFileDirInterface)row.Tag).Length);
+            if ((marked.Count > _options.WarnDeletingFiles || markedSize > _options.WarnDeletingSize * 1024 * 1024) &&
+                !Confirm(string.Format("Delete {0} items of {1:N0} bytes?", marked.Count, markedSize)))
+                return;
+
+            var errors = new List<string>();
+            foreach (OwnerDrawListViewItem row in marked)
+            {
+                var item = (INoDupeFileDirInterface)row.Tag;
+                INoDupeFileDirInterface kept = rows.Where(other => other.Text == row.Text && !other.Checked).Select(other => (INoDupeFileDirInterface)other.Tag).FirstOrDefault();
+                bool cancelled;
+                string error;
+                item.Delete(_options.PermanentlyDeleteFiles, false, _options.CreateShortcuts && kept != null ? kept.FullName : null, out cancelled, out error);
+                if (cancelled)
+                    break;
+                if (error != null)
+                {
+                    errors.Add(item.FullName + ": " + error);
+                    continue;
+                }
+                if (_options.CreateLinks && kept != null && !item.Exists && !NativeMethods.CreateSymbolicLink(item.FullName, kept.FullName, item is NoDupeDir))
+                    errors.Add(item.FullName + ": the symbolic link could not be made");
+                if (_options.DeleteEmptyDirectories)
+                    new NoDupeDir(new DirectoryInfo(Path.GetDirectoryName(item.FullName))).Delete(_options.PermanentlyDeleteFiles, true, null, out cancelled, out error);
+                listViewDuplicates.Items.Remove(row);
+            }
+
+            if (_options.RemoveOrphanedItems)
+            {
+                foreach (var group in listViewDuplicates.Items.Cast<OwnerDrawListViewItem>().GroupBy(row => row.Text).Where(group => group.Count() == 1).ToList())
+                    listViewDuplicates.Items.Remove(group.Single());
+            }
+            listViewDuplicates.PaintAllRows();
+            UpdateSelectionDetails();
+            if (errors.Any())
+                MessageBox.Show(string.Join(Environment.NewLine, errors), "Delete Marked");
+        }
+
+        void toolStripMenuItemSaveResults_Click(object sender, EventArgs e)
+        {
+            using (var dialog = new SaveFileDialog { Filter = "CSV files (*.csv)|*.csv|All files (*.*)|*.*", DefaultExt = "csv" })
+            {
+                if (dialog.ShowDialog(this) == DialogResult.OK)
+                    SaveResults(dialog.FileName);
+            }
+        }
+
+        internal void SaveResults(string fileName)
+        {
+            using (var stream = new FileStream(fileName, FileMode.Create))
+                listViewDuplicates.SaveToCSV(stream);
+        }
+
+        #endregion Marking and deleting
+
         void toolStripMenuItemExit_Click(object sender, EventArgs e)
         {
             Close();
@@ -722,6 +818,7 @@ namespace NoDupe
             // 
             toolStripMenuItemSaveResults.Name = "toolStripMenuItemSaveResults";
             toolStripMenuItemSaveResults.Text = "&Save Results As CSV...";
+            toolStripMenuItemSaveResults.Click += toolStripMenuItemSaveResults_Click;
             // 
             // toolStripMenuItemExit
             // 
@@ -739,11 +836,13 @@ namespace NoDupe
             // 
             toolStripMenuItemAutoMark.Name = "toolStripMenuItemAutoMark";
             toolStripMenuItemAutoMark.Text = "&Auto Mark...";
+            toolStripMenuItemAutoMark.Click += toolStripMenuItemAutoMark_Click;
             // 
             // toolStripMenuItemDeleteMarked
             // 
             toolStripMenuItemDeleteMarked.Name = "toolStripMenuItemDeleteMarked";
             toolStripMenuItemDeleteMarked.Text = "&Delete Marked";
+            toolStripMenuItemDeleteMarked.Click += toolStripMenuItemDeleteMarked_Click;
             // 
             // toolStripMenuItemOptions
             // 
@@ -937,6 +1036,8 @@ namespace NoDupe
             listViewDuplicates.Name = "listViewDuplicates";
             listViewDuplicates.TabIndex = 0;
             listViewDuplicates.UseCompatibleStateImageBehavior = false;
+            listViewDuplicates.ItemChecked += listViewDuplicates_ItemChecked;
+            listViewDuplicates.MouseUp += listViewDuplicates_MouseUp;
             // Sorted by group from the start, so each group's rows stay together.
             listViewDuplicates.ListViewItemSorter = new ListViewColumnSorter { OrderOfSort = SortOrder.Ascending };
             // 

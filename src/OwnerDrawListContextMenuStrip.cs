@@ -122,9 +122,8 @@ namespace NoDupe
 							string destFileName = file.FullName;
 							if (!string.IsNullOrEmpty(destFileName))
 							{
-								// Starting the path itself opens the file with its associated
-								// program.
-								Process.Start(destFileName);
+								// Opens the file with its associated program.
+								Process.Start(Shell.Open(destFileName));
 							}
 						}
 					}

@@ -85,16 +85,6 @@ namespace NoDupe.Tests
             }
         }
 
-        static byte[] Mp3(string title, int id3v2Size)
-        {
-            var file = new List<byte>(Encoding.ASCII.GetBytes("ID3"));
-            file.AddRange(new byte[] { 3, 0, 0, 0, 0, 0, (byte)id3v2Size });
-            file.AddRange(new byte[id3v2Size]);
-            file.AddRange(Enumerable.Range(0, 1000).Select(i => (byte)(i * 7)));
-            file.AddRange(Encoding.ASCII.GetBytes(("TAG" + title).PadRight(128)));
-            return file.ToArray();
-        }
-
         static byte[] Flac(byte streamInfoFill, int audio = 3)
         {
             var file = new List<byte>(Encoding.ASCII.GetBytes("fLaC"));
@@ -110,8 +100,8 @@ namespace NoDupe.Tests
         public void MusicTypeIgnoresTags()
         {
             string folder = TestFolders.Create("music");
-            TestFolders.Write(folder, "song.mp3", Mp3("First title", 20));
-            TestFolders.Write(folder, "copy.MP3", Mp3("Another title", 60));
+            TestFolders.Write(folder, "song.mp3", TestFolders.Mp3("First title", 20));
+            TestFolders.Write(folder, "copy.MP3", TestFolders.Mp3("Another title", 60));
             TestFolders.Write(folder, "track.flac", Flac(1));
             TestFolders.Write(folder, "retagged.flac", Flac(2));
             TestFolders.Write(folder, "other.flac", Flac(1, 5));

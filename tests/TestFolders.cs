@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using System.Text;
 using System.Threading;
@@ -31,6 +33,20 @@ namespace NoDupe.Tests
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             File.WriteAllBytes(path, bytes);
             return path;
+        }
+
+        /// <summary>
+        /// An MP3 file: an ID3v2 tag of id3v2Size bytes after its header, 1000 bytes of audio and an
+        /// ID3v1 tag holding title.
+        /// </summary>
+        internal static byte[] Mp3(string title, int id3v2Size)
+        {
+            var file = new List<byte>(Encoding.ASCII.GetBytes("ID3"));
+            file.AddRange(new byte[] { 3, 0, 0, 0, 0, 0, (byte)id3v2Size });
+            file.AddRange(new byte[id3v2Size]);
+            file.AddRange(Enumerable.Range(0, 1000).Select(i => (byte)(i * 7)));
+            file.AddRange(Encoding.ASCII.GetBytes(("TAG" + title).PadRight(128)));
+            return file.ToArray();
         }
 
         /// <summary>
