@@ -51,11 +51,16 @@ namespace NoDupe
             LoadSearchTypes(null);
         }
 
+        /// <summary>
+        /// Checks for a new version when the option is on and the last check is a week old.
+        /// </summary>
         protected override void OnShown(EventArgs e)
         {
             base.OnShown(e);
             if (treeViewFolders.SelectedNode != null)
                 treeViewFolders.SelectedNode.EnsureVisible();
+            if (_options.CheckForNewVersion && DateTime.Now - Properties.Settings.Default.LastVersionCheck >= TimeSpan.FromDays(7))
+                CheckForNewVersion.DoCheck(false);
         }
 
         #region Folder tree
@@ -695,6 +700,31 @@ namespace NoDupe
 
         #endregion Marking and deleting
 
+        /// <summary>
+        /// Opens the Options dialog on the options in force; the tree is drawn again when the
+        /// dialog asks for it.
+        /// </summary>
+        internal void toolStripMenuItemOptions_Click(object sender, EventArgs e)
+        {
+            using (var dlg = new OptionsDlg())
+            {
+                dlg.SetOptions(_options);
+                dlg.ShowDialog(this);
+                if (dlg.WantRedrawTree)
+                    FillTree();
+            }
+        }
+
+        internal void toolStripMenuItemCheckForNewVersion_Click(object sender, EventArgs e)
+        {
+            CheckForNewVersion.DoCheck(true);
+        }
+
+        internal void toolStripMenuItemViewLog_Click(object sender, EventArgs e)
+        {
+            LogError.View();
+        }
+
         void toolStripMenuItemExit_Click(object sender, EventArgs e)
         {
             Close();
@@ -848,6 +878,7 @@ namespace NoDupe
             // 
             toolStripMenuItemOptions.Name = "toolStripMenuItemOptions";
             toolStripMenuItemOptions.Text = "&Options...";
+            toolStripMenuItemOptions.Click += toolStripMenuItemOptions_Click;
             // 
             // toolStripMenuItemHelp
             // 
@@ -859,11 +890,13 @@ namespace NoDupe
             // 
             toolStripMenuItemCheckForNewVersion.Name = "toolStripMenuItemCheckForNewVersion";
             toolStripMenuItemCheckForNewVersion.Text = "&Check for New Version";
+            toolStripMenuItemCheckForNewVersion.Click += toolStripMenuItemCheckForNewVersion_Click;
             // 
             // toolStripMenuItemViewLog
             // 
             toolStripMenuItemViewLog.Name = "toolStripMenuItemViewLog";
             toolStripMenuItemViewLog.Text = "View &Log";
+            toolStripMenuItemViewLog.Click += toolStripMenuItemViewLog_Click;
             // 
             // splitContainer
             // 
