@@ -93,7 +93,7 @@ namespace NoDupe
         /// Replaces the empty child with the folder's own folders, leaving out those the Hide
         /// options hide. A child of a ticked folder is ticked.
         /// </summary>
-        internal void LoadChildren(TreeNode node)
+        void LoadChildren(TreeNode node)
         {
             if (node.Nodes.Count != 1 || node.Nodes[0].Tag != null)
                 return;
@@ -118,7 +118,7 @@ namespace NoDupe
         /// True for a folder that the Hide System, Windows or Hidden options leave out of the tree
         /// and the search.
         /// </summary>
-        internal static bool IsHiddenFolder(DirectoryInfo dir)
+        static bool IsHiddenFolder(DirectoryInfo dir)
         {
             FileAttributes attributes = dir.Attributes;
             string windowsFolder = Environment.GetFolderPath(Environment.SpecialFolder.Windows);
