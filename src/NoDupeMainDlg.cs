@@ -650,11 +650,15 @@ namespace NoDupe
                 !Confirm(string.Format("Delete {0} items of {1:N0} bytes?", marked.Count, markedSize)))
                 return;
 
+            // The copy each group keeps: its first unmarked row.
+            Dictionary<string, INoDupeFileDirInterface> keptCopies = rows.Where(row => !row.Checked).GroupBy(row => row.Text)
+                .ToDictionary(group => group.Key, group => (INoDupeFileDirInterface)group.First().Tag);
             var errors = new List<string>();
             foreach (OwnerDrawListViewItem row in marked)
             {
                 var item = (INoDupeFileDirInterface)row.Tag;
-                INoDupeFileDirInterface kept = rows.Where(other => other.Text == row.Text && !other.Checked).Select(other => (INoDupeFileDirInterface)other.Tag).FirstOrDefault();
+                INoDupeFileDirInterface kept;
+                keptCopies.TryGetValue(row.Text, out kept);
                 bool cancelled;
                 string error;
                 item.Delete(_options.PermanentlyDeleteFiles, false, _options.CreateShortcuts && kept != null ? kept.FullName : null, out cancelled, out error);
