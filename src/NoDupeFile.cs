@@ -614,6 +614,7 @@ namespace NoDupe
                         else
                         {
                             long iRemaining = (fileStreamArray[i].ReadTillPosition - fileStreamArray[i].Position);
+                            long iReadInRow = 0;
                             while (iRemaining > 0)
                             {
                                 if (worker.CancellationPending)
@@ -697,14 +698,16 @@ namespace NoDupe
                                             {
                                                 matchingFiles[i][j] = false;
                                                 matchingFiles[j][i] = false;
-                                                // On a mismatch, j's stream is moved back by the
-                                                // bytes just read. Later rows therefore read j again
-                                                // from the start of this chunk.
-                                                fileStreamArray[j].Seek(-pareads[j], SeekOrigin.Current);
+                                                // On a mismatch, j's stream is moved back to where
+                                                // it stood when row i began: what i read in this row
+                                                // before this chunk, plus what j just read. Later
+                                                // rows therefore read j again from its start.
+                                                fileStreamArray[j].Seek(-(iReadInRow + pareads[j]), SeekOrigin.Current);
                                             }
                                         }
                                     }
                                 }
+                                iReadInRow += pareads[i];
                             }
 
                             if (worker.CancellationPending)

@@ -392,6 +392,7 @@ namespace NoDupe
                 }
                 worker.ReportProgress(100 * i / sameSizes.Count, string.Format("Comparing {0} files of {1:N0} bytes", sameSizes[i].Count, sameSizes[i][0].DataSize));
                 groups.AddRange(CompareFiles(sameSizes[i], worker, e).Where(group => group.Count > 1).Select(group => group.Cast<INoDupeFileDirInterface>().ToList()));
+                e.Cancel |= worker.CancellationPending;
                 if (e.Cancel)
                     return null;
             }
@@ -405,7 +406,7 @@ namespace NoDupe
                 case Options.CompareWith.Classic:
                     return GroupEqual(files, (file1, file2) => AreFilesEqual(file1, file2, worker, e));
                 case Options.CompareWith.BitCompare:
-                    return files.Where(file => file.GetHashValue() != null).GroupBy(file => file.HashValue).Select(group => group.ToList());
+                    return files.TakeWhile(file => !worker.CancellationPending).Where(file => file.GetHashValue() != null).GroupBy(file => file.HashValue).Select(group => group.ToList());
                 default:
                     return CompareWithBitMatching(files, worker, e);
             }
@@ -430,6 +431,9 @@ namespace NoDupe
 
         static bool AreFilesEqual(NoDupeFile file1, NoDupeFile file2, BackgroundWorker worker, DoWorkEventArgs e)
         {
+            e.Cancel |= worker.CancellationPending;
+            if (e.Cancel)
+                return false;
             using (var stream1 = new PartialFileStream(file1.FullName, file1.StartPos, file1.EndPos))
             using (var stream2 = new PartialFileStream(file2.FullName, file2.StartPos, file2.EndPos))
                 return stream1.Stream != null && stream2.Stream != null &&
@@ -532,7 +536,8 @@ namespace NoDupe
                     row.SubItems.Add(file != null ? file.mFile.Name : ((NoDupeDir)item).DiDir.Name);
                     row.SubItems.Add(file != null ? file.DirectoryNameClean : item.DirectoryName);
                     row.SubItems.Add(item.Length.ToString());
-                    row.SubItems.Add(item.LastWriteTime.ToString());
+                    // Written so that the column's text order is the date order.
+                    row.SubItems.Add(item.LastWriteTime.ToString("yyyy-MM-dd HH:mm:ss"));
                     rows.Add(row);
                 }
             }

@@ -133,21 +133,69 @@ namespace NoDupe.Tests
         }
 
         [Fact]
-        public void CancelStopsTheSearch()
+        public void BitMatchingComparesEachFileFromItsStart()
         {
-            string folder = TestFolders.Create("cancel");
-            for (int i = 0; i < 200; i++)
-                TestFolders.Write(folder, i + ".txt", "x");
+            // b and c differ, though c's second chunk equals b's last: a row that read a file on
+            // from where an earlier row left it matched them. c and its copy are the one group.
+            const int chunk = 4096;
+            string folder = TestFolders.Create("bitmatching");
+            Func<byte, byte, byte, byte[]> file = (first, second, third) => new[] { first, second, third }.SelectMany(fill => Enumerable.Repeat(fill, chunk)).ToArray();
+            TestFolders.Write(folder, "a.bin", file(0, 0, 1));
+            TestFolders.Write(folder, "zz/b.bin", file(0, 0, 2));
+            TestFolders.Write(folder, "zz/zzz/c.bin", file(0, 2, 0));
+            TestFolders.Write(folder, "zz/zzz/zzzz/copy.bin", file(0, 2, 0));
+            // More than 25 files, so each is read in chunks of 4 KB.
+            for (byte i = 0; i < 24; i++)
+                TestFolders.Write(folder, "zz/zzz/zzzz/other" + i + ".bin", file((byte)(i + 3), 0, 0));
 
             using (NoDupeMainDlg dlg = Window(folder))
             {
+                TestFolders.Search(dlg);
+                Assert.Equal(new[] { "c.bin copy.bin" }, Groups(dlg));
+            }
+        }
+
+        [Fact]
+        public void ModifiedColumnSortsByDate()
+        {
+            string folder = TestFolders.Create("sort");
+            File.SetLastWriteTime(TestFolders.Write(folder, "new.txt", "same"), new DateTime(2026, 1, 15));
+            File.SetLastWriteTime(TestFolders.Write(folder, "old.txt", "same"), new DateTime(2022, 2, 2));
+
+            using (NoDupeMainDlg dlg = Window(folder))
+            {
+                dlg.Show();
+                TestFolders.Search(dlg);
+                dlg.listViewDuplicates.OwnerDrawListView_ColumnHeaderClick(dlg.listViewDuplicates, new ColumnClickEventArgs(4));
+                Assert.Equal(new[] { "old.txt", "new.txt" }, dlg.listViewDuplicates.Items.Cast<ListViewItem>().Select(row => row.SubItems[1].Text));
+            }
+        }
+
+        [Theory]
+        [InlineData(Options.CompareWith.Classic)]
+        [InlineData(Options.CompareWith.BitCompare)]
+        [InlineData(Options.CompareWith.Experimental)]
+        public void CancelStopsTheSearchWhileTheLastFilesAreCompared(Options.CompareWith routine)
+        {
+            // One batch of files of one size, all different, which takes each routine a while.
+            string folder = TestFolders.Create("cancel");
+            for (int i = 0; i < 600; i++)
+                TestFolders.Write(folder, i + ".bin", BitConverter.GetBytes(i).Concat(new byte[131072]).ToArray());
+
+            using (NoDupeMainDlg dlg = Window(folder, routine))
+            {
                 System.Threading.SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
                 dlg.buttonSearch_Click(null, EventArgs.Empty);
+                while (dlg.backgroundWorkerSearch.IsBusy && !dlg.toolStripStatusLabel.Text.StartsWith("Comparing"))
+                    Application.DoEvents();
                 dlg.backgroundWorkerSearch.CancelAsync();
+                var watch = System.Diagnostics.Stopwatch.StartNew();
                 TestFolders.WaitWhileBusy(dlg);
-                Assert.Empty(Groups(dlg));
                 Assert.Equal("The search was cancelled.", dlg.toolStripStatusLabel.Text);
+                // No further pair is opened and no further file hashed.
+                Assert.InRange(watch.ElapsedMilliseconds, 0, 2000);
             }
+            Directory.Delete(folder, true);
         }
     }
 }
