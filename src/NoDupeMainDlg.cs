@@ -133,8 +133,10 @@ namespace NoDupe
         void ShowFolderTicked(string folder)
         {
             string path = Path.GetFullPath(folder);
+            // Folder names are compared as the file system does: ignoring case on Windows only.
+            StringComparison comparison = Environment.OSVersion.Platform == PlatformID.Unix ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
             TreeNode node = treeViewFolders.Nodes.Cast<TreeNode>()
-                .Where(root => path.StartsWith((string)root.Tag, StringComparison.OrdinalIgnoreCase))
+                .Where(root => path.StartsWith((string)root.Tag, comparison))
                 .OrderByDescending(root => ((string)root.Tag).Length).FirstOrDefault();
             if (node == null)
                 return;
@@ -143,7 +145,7 @@ namespace NoDupe
             {
                 LoadChildren(node);
                 node.Expand();
-                node = node.Nodes.Cast<TreeNode>().FirstOrDefault(child => string.Equals(child.Text, part, StringComparison.OrdinalIgnoreCase));
+                node = node.Nodes.Cast<TreeNode>().FirstOrDefault(child => string.Equals(child.Text, part, comparison));
                 if (node == null)
                 {
                     LogError.Log("Folder not shown in the tree: " + path);
@@ -280,6 +282,11 @@ namespace NoDupe
         class SearchArguments
         {
             internal List<string> Folders;
+            /// <summary>
+            /// The ticked folders whose folders the tree shows: their own files are taken, and the
+            /// tree tells which of their folders are searched.
+            /// </summary>
+            internal HashSet<string> OwnFilesOnly;
             internal SearchType SearchType;
         }
 
@@ -290,28 +297,28 @@ namespace NoDupe
         }
 
         /// <summary>
-        /// The ticked folders, leaving out those below a ticked folder, since the search takes
-        /// them in anyway.
+        /// The ticked folders at any depth of the tree.
         /// </summary>
-        static IEnumerable<string> TickedFolders(TreeNodeCollection nodes)
+        static IEnumerable<TreeNode> TickedFolders(TreeNodeCollection nodes)
         {
             foreach (TreeNode node in nodes)
             {
                 if (node.Tag == null)
                     continue;
                 if (node.Checked)
-                    yield return (string)node.Tag;
-                else
-                    foreach (string folder in TickedFolders(node.Nodes))
-                        yield return folder;
+                    yield return node;
+                foreach (TreeNode folder in TickedFolders(node.Nodes))
+                    yield return folder;
             }
         }
 
         internal void buttonSearch_Click(object sender, EventArgs e)
         {
+            List<TreeNode> ticked = TickedFolders(treeViewFolders.Nodes).ToList();
             var arguments = new SearchArguments
             {
-                Folders = TickedFolders(treeViewFolders.Nodes).ToList(),
+                Folders = ticked.Select(node => (string)node.Tag).ToList(),
+                OwnFilesOnly = new HashSet<string>(ticked.Where(node => node.Nodes.Count != 1 || node.Nodes[0].Tag != null).Select(node => (string)node.Tag)),
                 SearchType = new SearchType(SearchTypeFromFields(comboBoxSearchTypes.Text))
             };
             if (!arguments.Folders.Any())
@@ -355,9 +362,11 @@ namespace NoDupe
                 try
                 {
                     // Links are not followed, so a link to a folder above can't make the search
-                    // go round for ever.
-                    foreach (DirectoryInfo child in dir.GetDirectories().Where(child => (child.Attributes & FileAttributes.ReparsePoint) == 0 && !IsHiddenFolder(child)))
-                        folders.Enqueue(child);
+                    // go round for ever. Where the tree shows a folder's folders, it tells which
+                    // of them are searched.
+                    if (!arguments.OwnFilesOnly.Contains(dir.FullName))
+                        foreach (DirectoryInfo child in dir.GetDirectories().Where(child => (child.Attributes & FileAttributes.ReparsePoint) == 0 && !IsHiddenFolder(child)))
+                            folders.Enqueue(child);
                 }
                 catch (UnauthorizedAccessException ex)
                 {

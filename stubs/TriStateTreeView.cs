@@ -20,20 +20,11 @@ namespace OTISSoftControlLibrary
 
         protected override void OnAfterCheck(TreeViewEventArgs e)
         {
-            // Children set here raise AfterCheck with an Unknown action, so only the user's own
-            // tick is passed down.
-            if (e.Action != TreeViewAction.Unknown)
-                CheckChildren(e.Node.Nodes, e.Node.Checked);
+            // Each child set here raises AfterCheck in its turn, so a tick, by a click or by the
+            // program, reaches every node below.
+            foreach (TreeNode node in e.Node.Nodes)
+                node.Checked = e.Node.Checked;
             base.OnAfterCheck(e);
-        }
-
-        static void CheckChildren(TreeNodeCollection nodes, bool isChecked)
-        {
-            foreach (TreeNode node in nodes)
-            {
-                node.Checked = isChecked;
-                CheckChildren(node.Nodes, isChecked);
-            }
         }
     }
 }

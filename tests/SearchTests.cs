@@ -85,6 +85,26 @@ namespace NoDupe.Tests
             }
         }
 
+        [Fact]
+        public void SearchTakesExactlyTheTickedFolders()
+        {
+            string folder = TestFolders.Create("ticked");
+            foreach (string file in new[] { "x.txt", "sub1/y.txt", "sub1/deep/w.txt", "sub2/z.txt" })
+                TestFolders.Write(folder, file, "same");
+
+            using (NoDupeMainDlg dlg = Window(folder))
+            {
+                TreeNode sub1 = dlg.treeViewFolders.SelectedNode;
+                sub1.Expand();
+                sub1 = sub1.Nodes[0];
+                sub1.Checked = false;
+                sub1.Expand();
+                sub1.Nodes[0].Checked = true;
+                TestFolders.Search(dlg);
+                Assert.Equal(new[] { "w.txt x.txt z.txt" }, Groups(dlg));
+            }
+        }
+
         static byte[] Flac(byte streamInfoFill, int audio = 3)
         {
             var file = new List<byte>(Encoding.ASCII.GetBytes("fLaC"));
