@@ -75,15 +75,19 @@ namespace NoDupe
                 // later paths find the node again.
                 if (!results.Any() || results[0] == null)
                 {
-                    // A Tag is set only when the node is created. A node reached again by a later
-                    // path keeps its first Tag.
+                    // A node's Tag is the item of the folder it stands for, the last part of the
+                    // item's own path, set also when a deeper path made the node first. A node
+                    // that only leads to deeper folders has no item.
                     var node = nodes.Add(nodeText, nodeText);
-                    node.Tag = iNoDupe;
+                    if (!queue.Any())
+                        node.Tag = iNoDupe;
                     nodes = node.Nodes;
                 }
                 // Otherwise the current level already contains this node, so just save it as the new parent and loop around again
                 else
                 {
+                    if (!queue.Any())
+                        results[0].Tag = iNoDupe;
                     nodes = results[0].Nodes;
                 }
             }

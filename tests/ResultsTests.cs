@@ -55,7 +55,7 @@ namespace NoDupe.Tests
             }
         }
 
-        static void AutoMark(NoDupeMainDlg dlg, string option, string folderToTick = null)
+        static void AutoMark(NoDupeMainDlg dlg, string option, string folderToTick = null, string folderToUntick = null)
         {
             foreach (ListViewItem row in dlg.listViewDuplicates.Items)
                 row.Checked = false;
@@ -68,6 +68,8 @@ namespace NoDupe.Tests
                 {
                     var tree = (TreeView)autoMark.Controls.Find("treeViewDuplicates", true)[0];
                     tree.Nodes.Find(Path.GetFileName(folderToTick), true)[0].Checked = true;
+                    if (folderToUntick != null)
+                        tree.Nodes.Find(Path.GetFileName(folderToUntick), true)[0].Checked = false;
                 }
                 dlg.toolStripStatusLabel.Text = "";
                 ((Button)autoMark.Controls.Find("buttonMark", true)[0]).PerformClick();
@@ -93,6 +95,19 @@ namespace NoDupe.Tests
 
                 AutoMark(dlg, null, Path.Combine(folder, "sub"));
                 Assert.Equal(new[] { "a2.txt" }, Marked(dlg));
+            }
+
+            // A folder's node stands for its own rows, though a deeper folder's path made it.
+            folder = TestFolders.Create("automark-path");
+            foreach (string file in new[] { "p/zz.txt", "p/a/yy.txt", "q/zz-copy.txt", "q/a/yy-copy.txt" })
+                TestFolders.Write(folder, file, Path.GetFileName(file).Substring(0, 2));
+            using (var dlg = new NoDupeMainDlg(new[] { folder }))
+            {
+                TestFolders.Search(dlg);
+                AutoMark(dlg, null, Path.Combine(folder, "p"));
+                Assert.Equal(new[] { "yy.txt", "zz.txt" }, Marked(dlg));
+                AutoMark(dlg, null, Path.Combine(folder, "p"), Path.Combine(folder, "p", "a"));
+                Assert.Equal(new[] { "zz.txt" }, Marked(dlg));
             }
 
             // Copies of one size differ only where music tags make them.
