@@ -38,6 +38,9 @@ namespace NoDupe
         internal NoDupeMainDlg(string[] args)
         {
             LogError.Init();
+            // Each run's log starts over with the program's name and version.
+            var program = GetType().Assembly.GetName();
+            LogError.Log(program.Name + " " + program.Version, true);
             _options = new Options();
 
             InitializeComponent();

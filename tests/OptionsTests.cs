@@ -159,14 +159,19 @@ namespace NoDupe.Tests
             System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(bin, "xdg-open")).WaitForExit();
             string path = Environment.GetEnvironmentVariable("PATH");
             Environment.SetEnvironmentVariable("PATH", bin + Path.PathSeparator + path);
+            string log = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "NoDupe", "NoDupe", "LogFile.txt");
             try
             {
+                File.Delete(log);
                 using (var dlg = new NoDupeMainDlg(new string[0]))
+                {
+                    // The start writes the log's first line, so there is a log to open.
+                    Assert.EndsWith(" NoDupe 1.0.0.0", Assert.Single(File.ReadAllLines(log)));
                     dlg.toolStripMenuItemViewLog_Click(null, EventArgs.Empty);
+                }
                 for (int wait = 0; wait < 200 && !File.Exists(opened); wait++)
                     Thread.Sleep(10);
-                string log = File.ReadAllText(opened).Trim();
-                Assert.Equal(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "NoDupe", "NoDupe", "LogFile.txt"), log);
+                Assert.Equal(log, File.ReadAllText(opened).Trim());
             }
             finally
             {
