@@ -93,12 +93,20 @@ namespace NoDupe
         }
 
         /// <summary>
+        /// True once the empty child has given way to the folder's own folders.
+        /// </summary>
+        static bool ChildrenLoaded(TreeNode node)
+        {
+            return node.Nodes.Count != 1 || node.Nodes[0].Tag != null;
+        }
+
+        /// <summary>
         /// Replaces the empty child with the folder's own folders, leaving out those the Hide
         /// options hide. A child of a ticked folder is ticked.
         /// </summary>
         void LoadChildren(TreeNode node)
         {
-            if (node.Nodes.Count != 1 || node.Nodes[0].Tag != null)
+            if (ChildrenLoaded(node))
                 return;
 
             node.Nodes.Clear();
@@ -321,7 +329,7 @@ namespace NoDupe
             var arguments = new SearchArguments
             {
                 Folders = ticked.Select(node => (string)node.Tag).ToList(),
-                OwnFilesOnly = new HashSet<string>(ticked.Where(node => node.Nodes.Count != 1 || node.Nodes[0].Tag != null).Select(node => (string)node.Tag)),
+                OwnFilesOnly = new HashSet<string>(ticked.Where(ChildrenLoaded).Select(node => (string)node.Tag)),
                 SearchType = new SearchType(SearchTypeFromFields(comboBoxSearchTypes.Text))
             };
             if (!arguments.Folders.Any())
