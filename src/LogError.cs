@@ -32,7 +32,7 @@ namespace NoDupe
 
 		/// <summary>
 		/// Opens and closes the file on every call. It appends unless clearFile is true, which
-		/// starts the file over.
+		/// starts the file over. A file that can't be written is told of on the console.
 		/// </summary>
 		private static void LogToFile(string info, bool clearFile = false)
 		{
@@ -46,31 +46,31 @@ namespace NoDupe
 			}
 			catch (System.Configuration.ConfigurationErrorsException ex)
 			{
-				Log(ex);
+				Console.WriteLine(ex);
 			}
 			catch (System.IO.DirectoryNotFoundException ex)
 			{
-				Log(ex);
+				Console.WriteLine(ex);
 			}
 			catch (System.IO.FileNotFoundException ex)
 			{
-				Log(ex);
+				Console.WriteLine(ex);
 			}
 			catch (System.IO.PathTooLongException ex)
 			{
-				Log(ex);
+				Console.WriteLine(ex);
 			}
 			catch (System.ArgumentException ex)
 			{
-				Log(ex);
+				Console.WriteLine(ex);
 			}
 			catch (System.Security.SecurityException ex)
 			{
-				Log(ex);
+				Console.WriteLine(ex);
 			}
 			catch (Exception ex)
 			{
-				Log(ex);
+				Console.WriteLine(ex);
 			}
 			finally
 			{

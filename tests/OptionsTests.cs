@@ -160,6 +160,7 @@ namespace NoDupe.Tests
             string path = Environment.GetEnvironmentVariable("PATH");
             Environment.SetEnvironmentVariable("PATH", bin + Path.PathSeparator + path);
             string log = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "NoDupe", "NoDupe", "LogFile.txt");
+            TextWriter output = Console.Out;
             try
             {
                 File.Delete(log);
@@ -172,9 +173,20 @@ namespace NoDupe.Tests
                 for (int wait = 0; wait < 200 && !File.Exists(opened); wait++)
                     Thread.Sleep(10);
                 Assert.Equal(log, File.ReadAllText(opened).Trim());
+
+                // A log that can't be written to is told of on the console.
+                File.Delete(log);
+                Directory.CreateDirectory(log);
+                var console = new StringWriter();
+                Console.SetOut(console);
+                LogError.Log("not written");
+                Assert.Contains("not written", console.ToString());
             }
             finally
             {
+                Console.SetOut(output);
+                if (Directory.Exists(log))
+                    Directory.Delete(log);
                 Environment.SetEnvironmentVariable("PATH", path);
             }
         }
