@@ -544,9 +544,12 @@ namespace NoDupe
 				_options.CreateShortcuts = checkBoxCreateShortcuts.Checked;
 				_options.CreateLinks = checkBoxCreateLinks.Checked;
 				// The key filter lets digits and control keys through, but text can still reach
-				// here by pasting.
-				_options.WarnDeletingFiles = Convert.ToInt64(textBoxWarnDeletingFiles.Text);
-				_options.WarnDeletingSize = Convert.ToInt64(textBoxWarnDeletingMB.Text);
+				// here by pasting, and a box can be left blank: such a box keeps its old value.
+				long number;
+				if (long.TryParse(textBoxWarnDeletingFiles.Text, out number))
+					_options.WarnDeletingFiles = number;
+				if (long.TryParse(textBoxWarnDeletingMB.Text, out number))
+					_options.WarnDeletingSize = number;
 
 				_options.HideSystemFolders = checkBoxHideSystemFolders.Checked;
 				_options.HideWindowsFolders = checkBoxHideWindowsFolders.Checked;

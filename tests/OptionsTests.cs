@@ -83,6 +83,9 @@ namespace NoDupe.Tests
                             Find<CheckBox>(options, "checkBoxHideHiddenFolders").Checked = false;
                             Find<CheckBox>(options, "checkBoxCreateShortcuts").Checked = true;
                             Find<RadioButton>(options, "radioButtonClassicHash").Checked = true;
+                            // A box cleared with Backspace keeps its value; the other is applied.
+                            Find<TextBox>(options, "textBoxWarnDeletingFiles").Text = "";
+                            Find<TextBox>(options, "textBoxWarnDeletingMB").Text = "7";
                             Find<Button>(options, "buttonApplyOptions").PerformClick();
                             options.Close();
                         },
@@ -101,6 +104,8 @@ namespace NoDupe.Tests
                     Assert.False(NoDupeMainDlg._options.HideHiddenFolders);
                     Assert.True(NoDupeMainDlg._options.CreateShortcuts);
                     Assert.Equal((uint)Options.CompareWith.BitCompare, NoDupeMainDlg._options.ComparisonRoutine);
+                    Assert.Equal(500, NoDupeMainDlg._options.WarnDeletingFiles);
+                    Assert.Equal(7, NoDupeMainDlg._options.WarnDeletingSize);
                 }
             }
             finally
