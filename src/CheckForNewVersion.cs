@@ -74,7 +74,7 @@ namespace NoDupe
 
             try
             {
-                rssReader = new XmlTextReader("http://versions.example/nodupe_version.xml");
+                rssReader = new XmlTextReader("https://versions.example/nodupe_version.xml");
                 // DTDs are ignored and no resolver is set, so parsing fetches nothing beyond the
                 // feed itself.
                 rssReader.DtdProcessing = DtdProcessing.Ignore;

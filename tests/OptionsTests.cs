@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Reflection;
+using System.Security.Cryptography.X509Certificates;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -119,7 +120,13 @@ namespace NoDupe.Tests
         {
             string folder = TestFolders.Create("version");
             string versionFile = TestFolders.Write(folder, "nodupe_version.xml", "<nodupe><version>1.2.3.4</version><url>http://versions.example/download</url></nodupe>");
-            var server = new VersionServer(versionFile, 0);
+            // The stand-in answers https alone, with a certificate that this test alone trusts.
+            string key = Path.Combine(folder, "versions.key"), certificate = Path.Combine(folder, "versions.crt"), pfx = Path.Combine(folder, "versions.pfx");
+            System.Diagnostics.Process.Start("openssl", "req -x509 -newkey rsa:2048 -nodes -subj /CN=versions.example -keyout " + key + " -out " + certificate).WaitForExit();
+            System.Diagnostics.Process.Start("openssl", "pkcs12 -export -passout pass: -keypbe PBE-SHA1-3DES -certpbe PBE-SHA1-3DES -macalg sha1 -inkey " + key + " -in " + certificate + " -out " + pfx).WaitForExit();
+            string trusted = new X509Certificate2(certificate).GetCertHashString();
+            ServicePointManager.ServerCertificateValidationCallback = (sender, presented, chain, errors) => presented.GetCertHashString() == trusted;
+            var server = new VersionServer(versionFile, 0, pfx);
             server.Start();
             IWebProxy proxy = WebRequest.DefaultWebProxy;
             WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + server.Port);
@@ -150,6 +157,7 @@ namespace NoDupe.Tests
             finally
             {
                 WebRequest.DefaultWebProxy = proxy;
+                ServicePointManager.ServerCertificateValidationCallback = null;
                 server.Stop();
                 Properties.Settings.Default.Reset();
             }
