@@ -70,7 +70,7 @@ namespace NoDupe
 				if (_length > 0)
 					return _length;
 
-				_dataSize = 0;
+				_length = 0;
 				if (AllFiles != null)
 					foreach (NoDupeFile file in AllFiles)
 					{
@@ -84,6 +84,7 @@ namespace NoDupe
 						{
 							Console.WriteLine(ex.Message);
 							LogError.Log(ex);
+							_length = 0;
 							throw;
 						}
 					}
@@ -202,36 +203,42 @@ namespace NoDupe
                         }
                         catch (UnauthorizedAccessException ex)
                         {
+                            error = ex.Message;
                             Console.WriteLine(ex.Message);
                             LogError.Log(ex);
                             LogError.Log("unath data for above error is: " + DiDir.FullName);
                         }
                         catch (ArgumentNullException ex)
                         {
+                            error = ex.Message;
                             Console.WriteLine(ex.Message);
                             LogError.Log(ex);
                             LogError.Log("argnull data for above error is: " + DiDir.FullName);
                         }
                         catch (ArgumentOutOfRangeException ex)
                         {
+                            error = ex.Message;
                             Console.WriteLine(ex.Message);
                             LogError.Log(ex);
                             LogError.Log("aoor data for above error is: " + DiDir.FullName);
                         }
                         catch (System.Security.SecurityException ex)
                         {
+                            error = ex.Message;
                             Console.WriteLine(ex.Message);
                             LogError.Log(ex);
                             LogError.Log("se data for above error is: " + DiDir.FullName);
                         }
                         catch (DirectoryNotFoundException ex)
                         {
+                            error = ex.Message;
                             Console.WriteLine(ex.Message);
                             LogError.Log(ex);
                             LogError.Log("dnf data for above error is: " + DiDir.FullName);
                         }
                         catch (Exception ex)
                         {
+                            error = ex.Message;
                             Console.WriteLine(ex.Message);
                             LogError.Log(ex);
                             LogError.Log("ex data for above error is: " + DiDir.FullName);
@@ -239,6 +246,7 @@ namespace NoDupe
                     }
                     else if (!bDeleteEmptyDirsOnly)
                     {
+                        if (this.AllFiles != null)
                         foreach (NoDupeFile file in this.AllFiles)
                         {
                             // The first cancel or error stops the remaining deletes, since each
@@ -259,48 +267,56 @@ namespace NoDupe
                 }
                 catch (DirectoryNotFoundException ex)
                 {
+                    error = ex.Message;
                     Console.WriteLine(ex.Message);
                     LogError.Log(ex);
                     LogError.Log("dnf data for above error is: " + DiDir.FullName);
                 }
                 catch (UnauthorizedAccessException ex)
                 {
+                    error = ex.Message;
                     Console.WriteLine(ex.Message);
                     LogError.Log(ex);
                     LogError.Log("unauth data for above error is: " + DiDir.FullName);
                 }
                 catch (PathTooLongException ex)
                 {
+                    error = ex.Message;
                     Console.WriteLine(ex.Message);
                     LogError.Log(ex);
                     LogError.Log("ex data for above error is: " + DiDir.FullName);
                 }
                 catch (IOException ex)
                 {
+                    error = ex.Message;
                     Console.WriteLine(ex.Message);
                     LogError.Log(ex);
                     LogError.Log("io data for above error is: " + DiDir.FullName);
                 }
                 catch (System.Security.SecurityException ex)
                 {
+                    error = ex.Message;
                     Console.WriteLine(ex.Message);
                     LogError.Log(ex);
                     LogError.Log("sec data for above error is: " + DiDir.FullName);
                 }
                 catch (ArgumentNullException ex)
                 {
+                    error = ex.Message;
                     Console.WriteLine(ex.Message);
                     LogError.Log(ex);
                     LogError.Log("null data for above error is: " + DiDir.FullName);
                 }
                 catch (ArgumentException ex)
                 {
+                    error = ex.Message;
                     Console.WriteLine(ex.Message);
                     LogError.Log(ex);
                     LogError.Log("arg data for above error is: " + DiDir.FullName);
                 }
                 catch (Exception ex)
                 {
+                    error = ex.Message;
                     Console.WriteLine(ex.Message);
                     LogError.Log(ex);
                     LogError.Log("ex data for above error is: " + DiDir.FullName);
@@ -471,6 +487,7 @@ namespace NoDupe
                     {
                         Console.WriteLine(ex.Message);
                         LogError.Log(ex);
+                        _dataSize = 0;
                         throw;
                     }
                 }

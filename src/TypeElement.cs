@@ -56,6 +56,7 @@ namespace NoDupe
 			IgnoreMusicTags = copy.IgnoreMusicTags;
 			MatchDirectories = copy.MatchDirectories;
 			SystemType = copy.SystemType;
+			SystemDefault = copy.SystemDefault;
 			MinimumFileSize = copy.MinimumFileSize;
 			MaximumFileSize = copy.MaximumFileSize;
 
