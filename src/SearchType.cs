@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -22,13 +21,12 @@ namespace NoDupe
             // Entries are not trimmed, so " wav" keeps its leading space.
             string[] strArray = element.Extensions.Split(',');
             Extensions = new List<string>(strArray.Where(str => !string.IsNullOrWhiteSpace(str)));
-            IgnoreMusicTags = Convert.ToBoolean(element.IgnoreMusicTags);
-            MatchDirectories = Convert.ToBoolean(element.MatchDirectories);
-            SystemType = Convert.ToBoolean(element.SystemType);
-            SystemDefault = Convert.ToBoolean(element.SystemDefault);
-            // These conversions throw when the element's text is not a valid boolean or number.
-            MinimumFileSize = Convert.ToInt64(element.MinimumFileSize);
-            MaximumFileSize = Convert.ToInt64(element.MaximumFileSize);
+            IgnoreMusicTags = element.IgnoreMusicTags;
+            MatchDirectories = element.MatchDirectories;
+            SystemType = element.SystemType;
+            SystemDefault = element.SystemDefault;
+            MinimumFileSize = element.MinimumFileSize;
+            MaximumFileSize = element.MaximumFileSize;
         }
 
         /// <summary>

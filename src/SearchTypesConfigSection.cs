@@ -33,7 +33,7 @@ namespace NoDupe
 		{
 			get
 			{
-				return ((TypeElementCollection)(base[_propTypes]));
+				return (TypeElementCollection)base[_propTypes];
 			}
 		}
 	}

@@ -17,7 +17,7 @@ namespace NoDupe
 		readonly ConfigurationProperty _propMinimumFileSize;
 		readonly ConfigurationProperty _propMaximumFileSize;
 
-		readonly ConfigurationPropertyCollection _sProperties;
+		readonly ConfigurationPropertyCollection _properties;
 
 		internal TypeElement()
 		{
@@ -35,15 +35,15 @@ namespace NoDupe
 			_propMinimumFileSize = new ConfigurationProperty("MinimumFileSize", typeof(long), 0L, ConfigurationPropertyOptions.None);
 			_propMaximumFileSize = new ConfigurationProperty("MaximumFileSize", typeof(long), 0L, ConfigurationPropertyOptions.None);
 
-			_sProperties = new ConfigurationPropertyCollection();
-			_sProperties.Add(_propName);
-			_sProperties.Add(_propExtensions);
-			_sProperties.Add(_propIgnoreMusicTags);
-			_sProperties.Add(_propMatchDirectories);
-			_sProperties.Add(_propSystemType);
-			_sProperties.Add(_propSystemDefault);
-			_sProperties.Add(_propMinimumFileSize);
-			_sProperties.Add(_propMaximumFileSize);
+			_properties = new ConfigurationPropertyCollection();
+			_properties.Add(_propName);
+			_properties.Add(_propExtensions);
+			_properties.Add(_propIgnoreMusicTags);
+			_properties.Add(_propMatchDirectories);
+			_properties.Add(_propSystemType);
+			_properties.Add(_propSystemDefault);
+			_properties.Add(_propMinimumFileSize);
+			_properties.Add(_propMaximumFileSize);
 		}
 
 		/// <summary>
@@ -67,11 +67,11 @@ namespace NoDupe
 		{
 			get
 			{
-				return ((string)(base[_propName]));
+				return (string)base[_propName];
 			}
 			set
 			{
-				base[_propName] = System.Convert.ToString(value);
+				base[_propName] = value;
 			}
 		}
 
@@ -80,11 +80,11 @@ namespace NoDupe
 		{
 			get
 			{
-				return ((string)(base[_propExtensions]));
+				return (string)base[_propExtensions];
 			}
 			set
 			{
-				base[_propExtensions] = System.Convert.ToString(value);
+				base[_propExtensions] = value;
 			}
 		}
 
@@ -93,11 +93,11 @@ namespace NoDupe
 		{
 			get
 			{
-				return ((bool)(base[_propIgnoreMusicTags]));
+				return (bool)base[_propIgnoreMusicTags];
 			}
 			set
 			{
-				base[_propIgnoreMusicTags] = System.Convert.ToBoolean(value);
+				base[_propIgnoreMusicTags] = value;
 			}
 		}
 
@@ -106,11 +106,11 @@ namespace NoDupe
 		{
 			get
 			{
-				return ((bool)(base[_propMatchDirectories]));
+				return (bool)base[_propMatchDirectories];
 			}
 			set
 			{
-				base[_propMatchDirectories] = System.Convert.ToBoolean(value);
+				base[_propMatchDirectories] = value;
 			}
 		}
 
@@ -119,11 +119,11 @@ namespace NoDupe
 		{
 			get
 			{
-				return ((bool)(base[_propSystemType]));
+				return (bool)base[_propSystemType];
 			}
 			set
 			{
-				base[_propSystemType] = System.Convert.ToBoolean(value);
+				base[_propSystemType] = value;
 			}
 		}
 
@@ -132,11 +132,11 @@ namespace NoDupe
 		{
 			get
 			{
-				return ((bool)(base[_propSystemDefault]));
+				return (bool)base[_propSystemDefault];
 			}
 			set
 			{
-				base[_propSystemDefault] = System.Convert.ToBoolean(value);
+				base[_propSystemDefault] = value;
 			}
 		}
 
@@ -145,11 +145,11 @@ namespace NoDupe
 		{
 			get
 			{
-				return ((long)(base[_propMinimumFileSize]));
+				return (long)base[_propMinimumFileSize];
 			}
 			set
 			{
-				base[_propMinimumFileSize] = System.Convert.ToInt64(value);
+				base[_propMinimumFileSize] = value;
 			}
 		}
 
@@ -158,11 +158,11 @@ namespace NoDupe
 		{
 			get
 			{
-				return ((long)(base[_propMaximumFileSize]));
+				return (long)base[_propMaximumFileSize];
 			}
 			set
 			{
-				base[_propMaximumFileSize] = System.Convert.ToInt64(value);
+				base[_propMaximumFileSize] = value;
 			}
 		}
 
@@ -170,7 +170,7 @@ namespace NoDupe
 		{
 			get
 			{
-				return _sProperties;
+				return _properties;
 			}
 		}
 	}

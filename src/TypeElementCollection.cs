@@ -73,11 +73,11 @@ namespace NoDupe
             return "";
         }
 
-        public void Add(TypeElement url)
+        public void Add(TypeElement element)
         {
             // Passing true makes BaseAdd throw when an entry with the same name already exists,
             // instead of overwriting it.
-            BaseAdd(url, true);
+            BaseAdd(element, true);
         }
 
 
@@ -89,9 +89,9 @@ namespace NoDupe
             return newElement;
         }
 
-        public void Remove(TypeElement url)
+        public void Remove(TypeElement element)
         {
-            BaseRemoveAt(BaseIndexOf(url));
+            BaseRemoveAt(BaseIndexOf(element));
         }
 
         public void Remove(object key)
