@@ -157,22 +157,22 @@ namespace NoDupe
                 {
                     // Items sharing this number form one duplicate group. Text that is not a
                     // number throws, and the worker reports that through e.Error.
-                    var pathhash = long.Parse(item.Text);
-                    var temp = item.Tag as INoDupeFileDirInterface;
+                    var groupNumber = long.Parse(item.Text);
+                    var entry = item.Tag as INoDupeFileDirInterface;
                     // Items skipped here never enter the map, so the filter below always marks
                     // them, whatever the date or size.
-                    if (temp == null || !temp.Exists) continue;
+                    if (entry == null || !entry.Exists) continue;
 
                     OwnerDrawListViewItem savedItem;
-                    if (!map.TryGetValue(pathhash, out savedItem))
+                    if (!map.TryGetValue(groupNumber, out savedItem))
                     {
                         savedItem = item;
                     }
                     else
                     {
-                        // 2 entries (or more) with same hash
-                        var savedTemp = savedItem.Tag as INoDupeFileDirInterface;
-                        if (savedTemp == null) continue;
+                        // 2 entries (or more) in the same group
+                        var savedEntry = savedItem.Tag as INoDupeFileDirInterface;
+                        if (savedEntry == null) continue;
 
                         if (checkBoxMarkByDate.Checked)
                         {
@@ -180,12 +180,12 @@ namespace NoDupe
                             // then make it the saved item
                             if (radioButtonNewest.Checked)
                             {
-                                if (temp.LastWriteTime < savedTemp.LastWriteTime)
+                                if (entry.LastWriteTime < savedEntry.LastWriteTime)
                                     savedItem = item;
                             }
                             else // radioButtonOldest.Checked
                             {
-                                if (temp.LastWriteTime > savedTemp.LastWriteTime)
+                                if (entry.LastWriteTime > savedEntry.LastWriteTime)
                                     savedItem = item;
                             }
                         }
@@ -199,24 +199,24 @@ namespace NoDupe
                                 // marked. This runs after the date test against the same saved
                                 // entry, so when both options are on, a size match overrides the
                                 // date choice for this item.
-                                if (temp.Length > savedTemp.Length)
+                                if (entry.Length > savedEntry.Length)
                                     savedItem = item;
                             }
                             else // radioButtonLargest.Checked
                             {
-                                if (temp.Length < savedTemp.Length)
+                                if (entry.Length < savedEntry.Length)
                                     savedItem = item;
                             }
                         }
                     }
-                    map[pathhash] = savedItem;
+                    map[groupNumber] = savedItem;
                 }
-                var hashItems = new HashSet<OwnerDrawListViewItem>();
+                var keptItems = new HashSet<OwnerDrawListViewItem>();
                 foreach (var kvp in map)
                 {
-                    hashItems.Add(kvp.Value);
+                    keptItems.Add(kvp.Value);
                 }
-                targetItems.AddRange(list.Where(lvi => !hashItems.Contains(lvi)));
+                targetItems.AddRange(list.Where(lvi => !keptItems.Contains(lvi)));
             }
             
             // Path marking adds to whatever date or size marking selected. It does not replace it.
