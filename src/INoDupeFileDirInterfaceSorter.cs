@@ -28,18 +28,18 @@ namespace NoDupe
 
             int compareResult;
             // Both items must implement INoDupeFileDirInterface or the cast throws.
-            INoDupeFileDirInterface iListViewX = (INoDupeFileDirInterface)x;
-            INoDupeFileDirInterface iListViewY = (INoDupeFileDirInterface)y;
+            INoDupeFileDirInterface entryX = (INoDupeFileDirInterface)x;
+            INoDupeFileDirInterface entryY = (INoDupeFileDirInterface)y;
             // The same reference, including both being null, compares equal. If only y is null, x
             // sorts after it when ascending.
-            if (iListViewX == iListViewY)
+            if (entryX == entryY)
                 compareResult = 0;
-            else if (iListViewX == null)
+            else if (entryX == null)
                 compareResult = 0;
-            else if (iListViewY == null)
+            else if (entryY == null)
                 compareResult = 1;
             else
-                compareResult = _caseInsensitiveCompare.Compare(iListViewX.FullName, iListViewY.FullName);
+                compareResult = _caseInsensitiveCompare.Compare(entryX.FullName, entryY.FullName);
 
             // Calculate correct return value based on object comparison
             return (OrderOfSort == SortOrder.Ascending) ? compareResult : -compareResult;

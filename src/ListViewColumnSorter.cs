@@ -42,7 +42,7 @@ namespace NoDupe
             // fall back to the text comparison.
             bool isIntX = int.TryParse(listviewX.SubItems[SortColumn].Text, out convertedToIntX);
             bool isIntY = int.TryParse(listviewY.SubItems[SortColumn].Text, out convertedToIntY);
-            if (isIntX && isIntY != false)
+            if (isIntX && isIntY)
             {
                 // Comparing directly avoids the overflow that subtracting large values would
                 // cause.
