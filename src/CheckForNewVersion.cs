@@ -58,8 +58,8 @@ namespace NoDupe
         /// </summary>
         private void backgroundWorkerNewVersion_DoWork(object sender, DoWorkEventArgs e)
         {
-            XmlTextReader rssReader = null;
-            Version rssVersion = null;
+            XmlTextReader versionReader = null;
+            Version releasedVersion = null;
             string downloadUrl = null;
             string currentElement = null;
 
@@ -74,29 +74,29 @@ namespace NoDupe
 
             try
             {
-                rssReader = new XmlTextReader("https://versions.example/nodupe_version.xml");
+                versionReader = new XmlTextReader("https://versions.example/nodupe_version.xml");
                 // DTDs are ignored and no resolver is set, so parsing fetches nothing beyond the
                 // feed itself.
-                rssReader.DtdProcessing = DtdProcessing.Ignore;
-                rssReader.XmlResolver = null;
-                rssReader.ReadToFollowing("nodupe");
+                versionReader.DtdProcessing = DtdProcessing.Ignore;
+                versionReader.XmlResolver = null;
+                versionReader.ReadToFollowing("nodupe");
                 // Starts after the first nodupe element and stops once both version and url are
                 // found. Each text node is attributed to the element opened most recently.
-                while (rssReader.Read() && (null == rssVersion || string.IsNullOrWhiteSpace(downloadUrl)))
+                while (versionReader.Read() && (null == releasedVersion || string.IsNullOrWhiteSpace(downloadUrl)))
                 {
-                    if (rssReader.NodeType == XmlNodeType.Whitespace)
+                    if (versionReader.NodeType == XmlNodeType.Whitespace)
                         continue;
                     
-                    if (rssReader.NodeType == XmlNodeType.Element)
+                    if (versionReader.NodeType == XmlNodeType.Element)
                     {
-                        currentElement = rssReader.Name;
+                        currentElement = versionReader.Name;
                         continue;
                     }
 
-                    if (rssReader.NodeType != XmlNodeType.Text)
+                    if (versionReader.NodeType != XmlNodeType.Text)
                         continue;
 
-                    if (!rssReader.HasValue)
+                    if (!versionReader.HasValue)
                         continue;
 
                     if (string.IsNullOrWhiteSpace(currentElement))
@@ -106,28 +106,28 @@ namespace NoDupe
                     {
                         case "version":
                             // Confirmed that it is there and not whitespace
-                            rssVersion = new Version(rssReader.Value);
+                            releasedVersion = new Version(versionReader.Value);
                             break;
                         case "url":
                             // Confirmed that it is there and not whitespace
-                            downloadUrl = rssReader.Value;
+                            downloadUrl = versionReader.Value;
                             break;
                     }
                 }
             }
             finally
             {
-                if (rssReader != null)
-                    rssReader.Close();
+                if (versionReader != null)
+                    versionReader.Close();
             }
 
             // If either value is missing, NewVersionFound stays false.
-            if (rssVersion != null && downloadUrl != null)
+            if (releasedVersion != null && downloadUrl != null)
             {
                 var assemblyVersion = Assembly.GetExecutingAssembly().GetName().Version;
-                if (assemblyVersion.CompareTo(rssVersion) < 0)
+                if (assemblyVersion.CompareTo(releasedVersion) < 0)
                 {
-                    resultData.versionNew = rssVersion;
+                    resultData.versionNew = releasedVersion;
                     resultData.versionCurrent = assemblyVersion;
                     resultData.NewVersionFound = true;
                     resultData.Url = downloadUrl;
@@ -164,12 +164,11 @@ namespace NoDupe
                     resultData.versionCurrent.Major, resultData.versionCurrent.Minor, resultData.versionCurrent.Build, resultData.versionCurrent.Revision);
 	            sb.Append("Would you like to go to the website to download it?");
             	
-                var strContent = sb.ToString();
                 Uri downloadUri;
                 // The URL is checked only after the user answers Yes. Nothing is launched unless
                 // it is an absolute http or https address.
                 if (DialogResult.Yes == 
-                    MessageBox.Show(null, strContent, "New version", MessageBoxButtons.YesNo)
+                    MessageBox.Show(null, sb.ToString(), "New version", MessageBoxButtons.YesNo)
                     && TryGetWebUri(resultData.Url, out downloadUri))
                     Process.Start(Shell.Open(downloadUri.AbsoluteUri));
             }
