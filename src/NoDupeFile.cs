@@ -396,7 +396,7 @@ namespace NoDupe
                                 // nothing is stripped.
                                 lyrics200_size = 0;
                                 LogError.Log("ParseMP3 " + FullName);
-                                LogError.Log("Error whilst parsing LYRICS200 length header " + (Encoding.ASCII.GetString(headerBytes, 0, 6)));
+                                LogError.Log("Error whilst parsing LYRICS200 length header " + Encoding.ASCII.GetString(headerBytes, 0, 6));
                                 Console.WriteLine(e.Message);
                                 LogError.Log(e, false);
                             }
@@ -410,7 +410,7 @@ namespace NoDupe
                             }
                             else
                             {
-                                in_stream.Seek((EndPos - 15 - lyrics200_size), SeekOrigin.Begin);
+                                in_stream.Seek(EndPos - 15 - lyrics200_size, SeekOrigin.Begin);
                                 in_stream.Read(headerBytes, 0, 11);
                                 if (Encoding.ASCII.GetString(headerBytes, 0, 11) != "LYRICSBEGIN")
                                 {
@@ -613,7 +613,7 @@ namespace NoDupe
                         }
                         else
                         {
-                            long iRemaining = (fileStreamArray[i].ReadTillPosition - fileStreamArray[i].Position);
+                            long iRemaining = fileStreamArray[i].ReadTillPosition - fileStreamArray[i].Position;
                             long iReadInRow = 0;
                             while (iRemaining > 0)
                             {

@@ -68,7 +68,8 @@ namespace NoDupe
 		
 		private Button buttonClose;
 
-		private ToolTip toolTip1;private RadioButton radioButtonExperimental;
+		private ToolTip toolTip1;
+		private RadioButton radioButtonExperimental;
 		private RadioButton radioButtonClassicHash;
 		private RadioButton radioButtonClassic;
 		private GroupBox groupBox1;

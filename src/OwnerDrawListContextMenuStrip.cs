@@ -132,7 +132,7 @@ namespace NoDupe
 
 		private void PreviewFile(object sender, EventArgs e)
 		{
-			OwnerDrawListView olv = SourceControl as OwnerDrawListView; ;
+			OwnerDrawListView olv = SourceControl as OwnerDrawListView;
 
 			if (olv != null)
 				if (olv.Items.Count > 0 && olv.SelectedItems.Count > 0)
