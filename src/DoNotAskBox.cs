@@ -16,7 +16,7 @@ namespace NoDupe
         /// <param name="title">The text to be display in the title bar of the form.
         /// </param>
         /// <returns>
-        /// Returns a DialogResult indicating which button was pressed by the use r
+        /// Returns a DialogResult indicating which button was pressed by the user
         /// (either DialogResult.Yes or DialogResult.No) along with the state of the 
         /// "Do not display this prompt again" checkbox. When the user checks the 
         /// "do not display this prompt again" checkbox, the dialog box will set
